@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using Microsoft.Msagl.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -158,11 +157,9 @@ namespace PMisuseAn.io
                 {
                     foreach (string file in fileArray)
                     {
-                        // Takes the text after the last backslash, e.g.
+                        // Takes the file name, e.g.
                         // "..\..\Database\ActorDB\c1\bob" gives "bob".
-                        string[] split = Regex.Split(file, @"\\");
-
-                        string head = split[split.Count() - 1]; // file name
+                        string head = System.IO.Path.GetFileName(file); // file name
 
                         fileNames.Add(head);
 

@@ -179,8 +179,7 @@ namespace PMisuseAn.io
             {
                 foreach (string _file in files)
                 {
-                    string[] splitted = Regex.Split(_file, @"\\");
-                    string _fileName = splitted[splitted.Count()-1];
+                    string _fileName = System.IO.Path.GetFileName(_file);
                     policiesList.Add(_fileName);
                 }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using Microsoft.Msagl.Drawing;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
 using PMisuseAn.io;
@@ -126,8 +125,7 @@ namespace PMisuseAn.io
             int i = 0;
             foreach (String aName in interactionNames)
             {
-                String[] nameSplitWords = Regex.Split(aName, "\\\\");
-                String tempNameStr = nameSplitWords[nameSplitWords.Count() - 1];
+                String tempNameStr = System.IO.Path.GetFileName(aName);
                 int seqNo = Int16.Parse(tempNameStr);
                 seqNos[i] = seqNo;
                 i++;
@@ -149,8 +147,7 @@ namespace PMisuseAn.io
             {
                 foreach (String aPath in filePaths)
                 {
-                    String[] splitWords = Regex.Split(aPath, "\\\\");
-                    String rawName = splitWords[splitWords.Count() - 1];
+                    String rawName = System.IO.Path.GetFileName(aPath);
                     domainClusterNames.Add(rawName);
                 }
             }

@@ -142,7 +142,7 @@ namespace PMisuseAn.io
         }
 
         /// <summary>
-        /// Returns bare file names, the text after the last backslash, which are the agent names.
+        /// Returns bare file names, the files' names, which are the agent names.
         /// The list is empty when the cluster folder does not exist.
         /// </summary>
         public static List<string> getGroupAgentsList(string clusterName)
@@ -160,9 +160,7 @@ namespace PMisuseAn.io
             {
                 foreach (string res in resources)
                 {
-                    string[] matches = Regex.Split(res, @"\\");
-
-                    string name = matches[matches.Count() - 1];
+                    string name = System.IO.Path.GetFileName(res);
                     temp.Add(name);
                 }
             }

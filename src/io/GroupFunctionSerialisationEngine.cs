@@ -118,10 +118,9 @@ namespace PMisuseAn.io {
 
             if (groups != null) {
                 foreach (String file_ in groups) {
-                    // Splits on backslash to keep only the file name, i.e. the group function name
+                    // Keeps only the file name, i.e. the group function name
                     // used when saving.
-                    String[] tokens = System.Text.RegularExpressions.Regex.Split(file_, @"\\");
-                    String tmp_ = tokens[tokens.Count() - 1];
+                    String tmp_ = System.IO.Path.GetFileName(file_);
                     files.Add(tmp_);
                 }                   
             }

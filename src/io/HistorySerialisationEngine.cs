@@ -229,7 +229,7 @@ namespace PMisuseAn.io
        
 
         /// <summary>
-        /// The text after the last backslash is taken as the number, so
+        /// The file name is taken as the number, so
         /// "..\..\interactionHistory\agentA\12" gives 12. A name that is not an integer from -32768
         /// to 32767 throws FormatException or OverflowException.
         /// </summary>
@@ -239,8 +239,7 @@ namespace PMisuseAn.io
             int index = 0;
             foreach (String interaction in interactionNames)
             {
-                string[] seqArray = Regex.Split(interaction, @"\\");
-                String seq = seqArray[seqArray.Count<String>() - 1];
+                String seq = System.IO.Path.GetFileName(interaction);
                 Int16 seqNo = Int16.Parse(seq);
                 counts[index] = seqNo;
                 index++;

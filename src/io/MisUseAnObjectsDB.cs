@@ -1,6 +1,7 @@
 namespace PMisuseAn.io
 {
     using System;
+    using Attribute = PMisuseAn.Attribute;
     using System.Collections.Generic;
     using System.Linq;
 

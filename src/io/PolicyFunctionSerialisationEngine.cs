@@ -205,10 +205,9 @@ namespace PMisuseAn.io
 
                 foreach (String file in files)
                 {
-                    // Keeps the part after the last backslash, which is the file name and so the
+                    // Keeps the file name and so the
                     // function name given to serialise.
-                    String[] list_file = Regex.Split(file, Regex.Escape(@"\"));
-                    String aFileName = list_file[list_file.Count()-1];
+                    String aFileName = System.IO.Path.GetFileName(file);
 
                     functionNames.Add(aFileName);
                 }

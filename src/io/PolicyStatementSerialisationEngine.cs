@@ -175,8 +175,7 @@ namespace PMisuseAn.io
             {
                 foreach (string f in files)
                 {
-                    String[] path = System.Text.RegularExpressions.Regex.Split(f, @"\\");
-                    String name = path[path.Count() - 1];
+                    String name = System.IO.Path.GetFileName(f);
 
                     policyName.Add(name);
                 }

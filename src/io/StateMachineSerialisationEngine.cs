@@ -131,8 +131,7 @@ namespace PMisuseAn.io
             {
                 foreach (string s in fileArray)
                 {
-                    string[] results = Regex.Split(s, @"\\");
-                    string name_ = results[results.Count() - 1];
+                    string name_ = System.IO.Path.GetFileName(s);
                     stateMachineDBList.Add(name_);
                 }
             }

@@ -202,9 +202,7 @@ namespace PMisuseAn.io
             int count = 0;
             foreach (String taa in adaptationNames)
             {
-                // Splits only on backslashes, so the path separator of Windows is assumed.
-                String[] splits = Regex.Split(taa, @"\\");
-                String name = splits[splits.Count() - 1];
+                String name = System.IO.Path.GetFileName(taa);
                 int n = short.Parse(name);
                 taaNumbers[count] = n;
                 count++;

@@ -183,10 +183,9 @@ namespace PMisuseAn.io
                 foreach (string file in files)
                 {
 
-                    // The group name is the last backslash-separated segment of the path, which is
+                    // The group name is the last segment of the path, which is
                     // the file name, so "..\..\Database\GroupDB\c1\g1" gives "g1".
-                    string[] arrCompleteFileName = Regex.Split(file, @"\\");
-                    string groupName = arrCompleteFileName[arrCompleteFileName.Count() - 1];
+                    string groupName = System.IO.Path.GetFileName(file);
                     groups.Add(groupName);
                 }
             }

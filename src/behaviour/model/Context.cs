@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using PMisuseAn.signatures;
 using PMisuseAn.io;
 
 /**

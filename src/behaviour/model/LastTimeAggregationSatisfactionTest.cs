@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using System.Collections.Specialized;
-using PMisuseAn.util.graph;
 using PMisuseAn.io;
 using PMisuseAn.behaviour.model;
 using PMisuseAn.util;
 using System.Windows.Media.Animation;
-using Microsoft.Msagl.Drawing;
 namespace PMisuseAn.behaviour.model
 {
     /// <summary>
@@ -36,14 +34,14 @@ namespace PMisuseAn.behaviour.model
             // Every container below is a Dictionary keyed by freshly created dictionaries. Those
             // compare by reference, so each Add gets its own key and never collides with an
             // earlier one.
-            Dictionary<Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, bool>>, string>, string> statementCompiledContent = new Dictionary<Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, bool>>, string>, string>();
+            Dictionary<Dictionary<Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, bool>>, string>, string>, string> statementCompiledContent = new Dictionary<Dictionary<Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, bool>>, string>, string>, string>();
             bool aggregation_temporalSatisfied = false;
             bool breakLoop = false;
             foreach (DictionaryEntry item in idsOfAttributesReferencedby_Aggregation)
             {
                 ListDictionary attributes = (ListDictionary)item.Key;
                 ListDictionary joins = (ListDictionary)item.Value;
-                Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, bool>>, string> statementEvaluatedIdList = new Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, bool>>, string>();
+                Dictionary<Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, bool>>, string>, string> statementEvaluatedIdList = new Dictionary<Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, bool>>, string>, string>();
                 foreach (DictionaryEntry joinIds in joins)
                 {
                     ListDictionary join = (ListDictionary)joinIds.Key;

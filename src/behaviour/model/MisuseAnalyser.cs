@@ -7,7 +7,6 @@ using System.Windows;
 using PMisuseAn.util;
 using PMisuseAn.io;
 using System.Collections.Specialized;
-using Microsoft.Msagl.Drawing;
 using PMisuseAn.behaviour;
 using System.Windows.Controls;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using System.Collections.Specialized;
-using Microsoft.Msagl.Drawing;
 using PMisuseAn.io;
 using PMisuseAn.util;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PMisuseAn.behaviour.model;
 using System.Collections.Specialized;
 using System.Runtime.Serialization.Formatters.Binary;
-using PMisuseAn.behaviour.log;
 using PMisuseAn.io;
 using System.Windows.Forms;
 using PMisuseAn.util;
