@@ -8,8 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using PMisuseAn.io;
 using PMisuseAn;
-using PMisuseAn.icommand;
-using PMisuseAn.symmetries;
 using System.Windows.Media.Effects;
 
 

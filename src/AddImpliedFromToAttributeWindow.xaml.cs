@@ -2,13 +2,8 @@ using System.Windows;
 
 using System.Windows.Controls;
 
-using PMisuseAn.signatures;
-using PMisuseAn.analyser.model;
 using PMisuseAn.io;
-using PMisuseAn.toolwindow.model;
 
-using PMisuseAn.tools;
-using PMisuseAn.issue.model;
 
 using System.Data.SqlClient;
 using Microsoft.Msagl.Drawing;

@@ -1,8 +1,5 @@
 using Microsoft.Win32;
 using PMisuseAn.behaviour.model;
-using PMisuseAn.behaviour.synthesis;
-using PMisuseAn.impl;
-using PMisuseAn.interactions;
 using PMisuseAn.io;
 using System;
 using System.Collections.Generic;

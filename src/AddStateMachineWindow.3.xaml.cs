@@ -12,7 +12,6 @@ using Microsoft.Msagl.Drawing;
 using System.Xml.Linq;
 using PMisuseAn.behaviour.model;
 using PMisuseAn.io;
-using PMisuseAn.support;
 using Node = Microsoft.Msagl.Drawing.Node;
 using Edge = Microsoft.Msagl.Drawing.Edge;
 

@@ -7,8 +7,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using PMisuseAn.behaviour.model;
 using PMisuseAn.io;
-using PMisuseAn.behaviour.emulator;
-using PMisuseAn.graphNavigator;
 
 namespace PMisuseAn
 {

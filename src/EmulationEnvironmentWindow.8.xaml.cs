@@ -9,7 +9,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.IO;
 
-using Microsoft.Research.CommunicationPatternAnalysis;
 
 using Microsoft.Msagl.Drawing;
 using Microsoft.Msagl.GraphViewerGdi;
@@ -26,7 +25,6 @@ namespace PMisuseAn {
     /// Interaction logic for EmulationEnvironmentWindow.xaml
     /// </summary>
     public partial class EmulationEnvironmentWindow : Window {
-        public String source_agent_name;
 
         private void loadExistingPolicies() {
             List<Policy> policies = MisUseAnObjectsDB.loadAllPolicyStatementsFull(MainWindow.clusterName);
