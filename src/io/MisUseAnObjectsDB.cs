@@ -2328,6 +2328,15 @@ namespace PMisuseAn.io
         /// <param name="clusterName       : the cluster name. </param>
         public static void updateStateTransitionMisusePoint(behaviour.model.Transition transition, string clusterName, string isMisusePoint)
         {
+            // The flag is set on the stored transition before the record is deleted, so a missing
+            // transition throws with the record intact. "true" marks the point, "" clears it.
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, transition.machineName);
+            if (stateMachineDB != null)
+            {
+                stateMachineDB.stateMachine.getStateTransition(transition.transitionName, transition.startState, transition.endState, transition.associatedEevent).isMisusePoint = isMisusePoint.Equals("true");
+                StateMachineSerialisationEngine.deleteStateMachineDB(transition.machineName, clusterName);
+                StateMachineSerialisationEngine.serialise(transition.machineName, clusterName, stateMachineDB);
+            }
         }
 
         /// <summary>
@@ -2429,6 +2438,14 @@ namespace PMisuseAn.io
         /// <param name="clusterName       : the cluster name. </param>
         public static void updateStateMisusePointDB(behaviour.model.State state_, string clusterName, string isMisusePoint)
         {
+            // Set in place like updateStateTransitionMisusePoint, so the state keeps its list position.
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, state_.machineName);
+            if (stateMachineDB != null)
+            {
+                stateMachineDB.stateMachine.getState(state_.name).isMisusePoint = isMisusePoint.Equals("true");
+                StateMachineSerialisationEngine.deleteStateMachineDB(state_.machineName, clusterName);
+                StateMachineSerialisationEngine.serialise(state_.machineName, clusterName, stateMachineDB);
+            }
         }
 
         /// <summary>
@@ -2473,6 +2490,13 @@ namespace PMisuseAn.io
         /// <param name="clusterName       : the cluster name. </param>
         public static void updateStateActionMisusePointDB(behaviour.model.Action action_, string clusterName, string isMisusePoint)
         {
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, action_.machineName);
+            if (stateMachineDB != null)
+            {
+                stateMachineDB.stateMachine.getStateAction(action_.name, action_.stateName).isMisusePoint = isMisusePoint.Equals("true");
+                StateMachineSerialisationEngine.deleteStateMachineDB(action_.machineName, clusterName);
+                StateMachineSerialisationEngine.serialise(action_.machineName, clusterName, stateMachineDB);
+            }
         }
 
         /// <summary>
@@ -2847,6 +2871,7 @@ namespace PMisuseAn.io
         /// <param name="clusterName_: the cluster name."></param>
         public static void addStateMisusePointDB(string stateName, string machineName_, string clusterName)
         {
+            updateStateMisusePointDB(loadStateDB(stateName, machineName_, clusterName), clusterName, "true");
         }
 
         /// <summary>
@@ -2857,6 +2882,10 @@ namespace PMisuseAn.io
         /// <param name="clusterName_: the cluster name."></param>
         public static void removeStateMisusePointDB(string stateName, string machineName_, string clusterName)
         {
+            // Clearing a misuse point also drops the state's mitigation references.
+            behaviour.model.State state = loadStateDB(stateName, machineName_, clusterName);
+            updateStateMisusePointDB(state, clusterName, "");
+            deleteStateMitigationReferenceDB(state);
         }
 
 
@@ -2866,6 +2895,7 @@ namespace PMisuseAn.io
         /// <param name="state  : the state.</param>
         public static void deleteStateMitigationReferenceDB(behaviour.model.State state)
         {
+            addStateMitigationReferencesDB(state.name, null, state.machineName, state.clusterName);
         }
 
         /// <summary>
@@ -2874,6 +2904,7 @@ namespace PMisuseAn.io
         /// <param name="action  : the state action.</param>
         public static void deleteStateActionMitigationReferenceDB(behaviour.model.Action action)
         {
+            addStateActionMitigationReferencesDB(action.name, action.stateName, null, action.machineName, action.clusterName);
         }
 
         /// <summary>
@@ -2898,6 +2929,27 @@ namespace PMisuseAn.io
             // An empty string clears the flag.
             behaviour.model.Action action = loadStateActionDB(actionName, stateName, machineName_, clusterName);
             updateStateActionMitigationPointDB(action, clusterName, "");
+        }
+
+        /// <summary>
+        /// This method adds state action misuse point to a state machine.
+        /// </summary>
+        /// <param name="actionName  : the action name.</param>
+        public static void addStateActionMisusePointDB(string actionName, string stateName, string machineName_, string clusterName)
+        {
+            updateStateActionMisusePointDB(loadStateActionDB(actionName, stateName, machineName_, clusterName), clusterName, "true");
+        }
+
+        /// <summary>
+        /// This method removes state action misuse point to a state machine.
+        /// </summary>
+        /// <param name="actionName  : the action name.</param>
+        public static void removeStateActionMisusePointDB(string actionName, string stateName, string machineName_, string clusterName)
+        {
+            // Clearing a misuse point also drops the action's mitigation references.
+            behaviour.model.Action action = loadStateActionDB(actionName, stateName, machineName_, clusterName);
+            updateStateActionMisusePointDB(action, clusterName, "");
+            deleteStateActionMitigationReferenceDB(action);
         }
 
         /// <summary>
@@ -2990,6 +3042,7 @@ namespace PMisuseAn.io
         /// <param name="trans  : the state transition.</param>
         public static void deleteStateTransitionMitigationReferenceDB(behaviour.model.Transition trans)
         {
+            addTransitionMitigationReferencesDB(trans.transitionName, null, trans.machineName, trans.clusterName);
         }
 
         /// <summary>
@@ -3040,9 +3093,9 @@ namespace PMisuseAn.io
         /// <returns: MitigationReferences"></returns>
         public static MitigationReferences loadStateActionMitigationReferencesDB(string actionName, string stateName, string machineName_, string clusterName)
         {
-            // This always returns a new, empty MitigationReferences.
-            MitigationReferences seqs = new MitigationReferences();
-            return seqs;
+            // A new, empty MitigationReferences when none is stored with the action.
+            MitigationReferences seqs = loadStateActionDB(actionName, stateName, machineName_, clusterName).mitigationReferences;
+            return seqs ?? new MitigationReferences();
         }
 
         /// <summary>
@@ -3054,6 +3107,14 @@ namespace PMisuseAn.io
         /// <param name="clusterName: the domain cluster name."></param>
         public static void addStateActionMitigationReferencesDB(string actionName, string stateName, MitigationReferences m_ref, string machineName_, string clusterName)
         {
+            // The references are stored with the action itself; null drops them.
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName_);
+            if (stateMachineDB != null)
+            {
+                stateMachineDB.stateMachine.getStateAction(actionName, stateName).mitigationReferences = m_ref;
+                StateMachineSerialisationEngine.deleteStateMachineDB(machineName_, clusterName);
+                StateMachineSerialisationEngine.serialise(machineName_, clusterName, stateMachineDB);
+            }
         }
 
 
@@ -3078,6 +3139,14 @@ namespace PMisuseAn.io
         /// <param name="clusterName: the domain cluster name."></param>
         public static void addStateMitigationReferencesDB(string stateName, MitigationReferences m_ref, string machineName_, string clusterName)
         {
+            // The references are stored with the state itself; null drops them.
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName_);
+            if (stateMachineDB != null)
+            {
+                stateMachineDB.stateMachine.getState(stateName).mitigationReferences = m_ref;
+                StateMachineSerialisationEngine.deleteStateMachineDB(machineName_, clusterName);
+                StateMachineSerialisationEngine.serialise(machineName_, clusterName, stateMachineDB);
+            }
         }
 
         /// <summary>
@@ -3123,10 +3192,10 @@ namespace PMisuseAn.io
         /// <param name="clusterName: the domain cluster name."></param>
         public static MitigationReferences loadStateMitigationReferencesDB(string stateName, string machineName_, string clusterName)
         {
-            // This always returns a new, empty MitigationReferences.
-            MitigationReferences seqs = new MitigationReferences();
+            // A new, empty MitigationReferences when none is stored with the state.
+            MitigationReferences seqs = loadStateDB(stateName, machineName_, clusterName).mitigationReferences;
 
-            return seqs;
+            return seqs ?? new MitigationReferences();
         }
 
         /// <summary>
@@ -3138,6 +3207,22 @@ namespace PMisuseAn.io
         /// <param name="clusterName: the domain cluster name."></param>
         public static void addTransitionMitigationReferencesDB(string transitionName, MitigationReferences m_ref, string machineName_, string clusterName)
         {
+            // The references are stored with the first transition of this name, as
+            // updateStateTransitionDB matches by name; null drops them.
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName_);
+            if (stateMachineDB != null)
+            {
+                StateMachineSerialisationEngine.deleteStateMachineDB(machineName_, clusterName);
+                foreach (behaviour.model.Transition t in stateMachineDB.stateMachine.transitions)
+                {
+                    if (t.transitionName.Equals(transitionName))
+                    {
+                        t.mitigationReferences = m_ref;
+                        break;
+                    }
+                }
+                StateMachineSerialisationEngine.serialise(machineName_, clusterName, stateMachineDB);
+            }
         }
 
         /// <summary>
@@ -3183,10 +3268,19 @@ namespace PMisuseAn.io
         /// <param name="clusterName: the domain cluster name."></param>
         public static MitigationReferences loadTransitionMitigationReferencesDB(string transitionName, string machineName_, string clusterName)
         {
-            // This always returns a new, empty MitigationReferences.
-            MitigationReferences seqs = new MitigationReferences();
+            // Read from the first transition of this name. A new, empty MitigationReferences when
+            // none is stored with it.
+            MitigationReferences seqs = null;
+            foreach (behaviour.model.Transition t in loadStateMachineDB(machineName_, clusterName).transitions)
+            {
+                if (t.transitionName.Equals(transitionName))
+                {
+                    seqs = t.mitigationReferences;
+                    break;
+                }
+            }
 
-            return seqs;
+            return seqs ?? new MitigationReferences();
         }
         #endregion
 

@@ -22,6 +22,8 @@ namespace PMisuseAn.behaviour.model
         //this attribute is used for our usability analysis - intended to represent the read and write operations on a UI
         public List<Attribute> parameterisedOperationalAttributes;
 
+        public MitigationReferences mitigationReferences;
+
         public Action()
         {
             // Both lists start empty so adding never meets a null list.

@@ -117,14 +117,14 @@ namespace PMisuseAn.behaviour.model
         }
 
         /// <summary>
-        /// Removes the first action whose name matches; break ends the loop before the changed list
-        /// is enumerated again.
+        /// Removes the first action whose name and state match; break ends the loop before the
+        /// changed list is enumerated again.
         /// </summary>
         public void removeAction(Action action)
         {
             foreach (Action m_action in this.actions)
             {
-                if (m_action.stateName.Equals(m_action.stateName) 
+                if (m_action.stateName.Equals(action.stateName) 
                     && action.name.Equals(m_action.name))
                 {
                     this.actions.Remove(m_action);

@@ -37,6 +37,8 @@ namespace PMisuseAn.behaviour.model
         /// </summary>
         public Event activeEvent;
 
+        public MitigationReferences mitigationReferences;
+
         /// <summary>
         /// Only policyIDs is created. The other members keep their defaults: IDs and
         /// mitigationSeqRefIndex 0, flags false, strings null.
