@@ -633,10 +633,7 @@ namespace PMisuseAn.io
                         List<string> attAggSpec = findAttributeAggregateStatements(att.name, clusterName);
                         if (attAggSpec.Count > 0)
                         {
-                            // The recursion passes the original attribute, not att. It therefore
-                            // re-scans the same starting statements, which are all already in the
-                            // list, and adds nothing new through this path.
-                            loadAllRelatedAggregationStatements(attribute, clusterName);
+                            loadAllRelatedAggregationStatements(att, clusterName);
                         }
                     }
                 }

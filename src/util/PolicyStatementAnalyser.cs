@@ -36,6 +36,10 @@ namespace PMisuseAn.util
         
         public void ifThenUnlessTokenisation(String statement)
         {
+            if_content = null;
+            then_content = null;
+            unless_content = null;
+
             if (!statement.Equals("DO[NILL]"))
             {
                 if (!statement.Contains("IF")) return;
@@ -198,7 +202,7 @@ namespace PMisuseAn.util
                 return type;
             }
 
-            if (word.Equals("&lt;"))
+            if (word.Equals("<"))
             {
                 type = "lessthan";
                 return type;

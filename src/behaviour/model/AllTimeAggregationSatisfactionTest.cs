@@ -665,7 +665,7 @@ namespace PMisuseAn.behaviour.model
                                                                     }
                                                                 }
                                                             }
-                                                            else if (lastOperatorUsed.Equals("&lt;"))
+                                                            else if (lastOperatorUsed.Equals("<"))
                                                             {
                                                                 if (attEntry.name.Equals(lastAttributeKeyName))
                                                                 {

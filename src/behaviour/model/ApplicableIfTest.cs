@@ -163,9 +163,8 @@ namespace PMisuseAn.behaviour.model
                                     Attribute attributeInst = cInstance as Attribute;
                                     if (attributeInst != null)
                                     {
-                                        // The only operators handled are "=", "≠", the escaped
-                                        // "&lt;" and ">". Any other operator matches nothing and
-                                        // records false.
+                                        // The only operators handled are "=", "≠", "<" and ">". Any
+                                        // other operator matches nothing and records false.
                                         if (compareOperator.Equals("="))
                                         {
                                             if (attributeInst.name.Equals(comparisonSide))
@@ -203,7 +202,7 @@ namespace PMisuseAn.behaviour.model
                                                 }
                                             }
                                         }
-                                        else if (compareOperator.Equals("&lt;"))
+                                        else if (compareOperator.Equals("<"))
                                         {
                                             if (attributeInst.name.Equals(comparisonSide))
                                             {

@@ -628,11 +628,13 @@ namespace PMisuseAn.behaviour.model
         }
 
 
-        // Draws a sensitivity and an obfuscation seed from the agent generator; the attribute's levels are left unchanged.
+        // Draws the attribute's sensitivity and obfuscation levels from the agent generator.
         public void setSensitivityObfuscationLevels(Attribute attribute)
         {
             int seed = r_agent_vars.Next(3);
             int seed1 = r_agent_vars.Next(4);
+            attribute.sensitivityLevel = (Attribute.Sensitivity)seed;
+            attribute.obfuscationLevel = (Attribute.Obfuscation)seed1;
         }
 
     }

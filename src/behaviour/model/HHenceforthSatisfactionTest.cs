@@ -247,7 +247,7 @@ namespace PMisuseAn.behaviour.model
                                                         {
                                                             // operatorOp holds the value of the last comparison
                                                             // token. The values it is matched against must be
-                                                            // exactly "=", "≠", "&lt;" or ">". Any other value
+                                                            // exactly "=", "≠", "<" or ">". Any other value
                                                             // gives false.
                                                             if (operatorOp.Equals("="))
                                                             {
@@ -290,7 +290,7 @@ namespace PMisuseAn.behaviour.model
                                                                     }
                                                                 }
                                                             }
-                                                            else if (operatorOp.Equals("&lt;"))
+                                                            else if (operatorOp.Equals("<"))
                                                             {
                                                                 if (attrInAgent.name.Equals(attrValue))
                                                                 {

@@ -253,7 +253,7 @@ namespace PMisuseAn.behaviour.model
 
                                                     if (attributeInstance != null)
                                                     {
-                                                        // Numbers support "=", "≠", "&lt;" and ">". Any
+                                                        // Numbers support "=", "≠", "<" and ">". Any
                                                         // other symbol finds no hit and records false.
                                                         if (lastill.Equals("="))
                                                         {
@@ -295,11 +295,8 @@ namespace PMisuseAn.behaviour.model
 
                                                             }
                                                         }
-                                                        else if (lastill.Equals("&lt;"))
+                                                        else if (lastill.Equals("<"))
                                                         {
-                                                            // Less-than is matched as the escaped text "&lt;",
-                                                            // not a bare "<", so operator tokens must carry that
-                                                            // form.
                                                             if (attributeInstance.name.Equals(objectItem))
                                                             {
                                                                 if (Double.TryParse(attributeInstance.activeDomain, out result))

@@ -300,10 +300,8 @@ namespace PMisuseAn.behaviour.model
                                                                 }
                                                             }
                                                         }
-                                                        else if (previousTokenOperator.Equals("&lt;"))
+                                                        else if (previousTokenOperator.Equals("<"))
                                                         {
-                                                            // This branch applies only when the operator token's
-                                                            // text is the escaped "&lt;" form.
                                                             if (param_attr.name.Equals(previousTokenValue))
                                                             {
                                                                 if (double.TryParse(param_attr.activeDomain, out ignore))
@@ -517,7 +515,7 @@ namespace PMisuseAn.behaviour.model
                                         tempHSatisfied.Add(interactionPatternHNo, true);
                                         interactionPatternHNo++;
                                         // This stored text, not the token kind, is what the number
-                                        // and string tests compare: "=", "≠", "&lt;" or ">".
+                                        // and string tests compare: "=", "≠", "<" or ">".
                                         previousTokenOperator = tokenType;
                                     }
                                     else if (nameKey.Equals("receiver"))

@@ -224,9 +224,7 @@ namespace PMisuseAn.behaviour.model
 
                                                         if (attribute != null)
                                                         {
-                                                            // comp_operator holds the comparison symbol;
-                                                            // less-than is matched as the escaped text "&lt;"
-                                                            // rather than "<".
+                                                            // comp_operator holds the comparison symbol.
                                                             if (comp_operator.Equals("="))
                                                             {
                                                                 if (attribute.name.Equals(operand))
@@ -269,7 +267,7 @@ namespace PMisuseAn.behaviour.model
                                                                     }
                                                                 }
                                                             }
-                                                            else if (comp_operator.Equals("&lt;"))
+                                                            else if (comp_operator.Equals("<"))
                                                             {
                                                                 if (attribute.name.Equals(operand))
                                                                 {

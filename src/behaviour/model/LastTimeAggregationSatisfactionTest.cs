@@ -577,7 +577,7 @@ namespace PMisuseAn.behaviour.model
                                                     if (actionAttribute != null)
                                                     {
                                                         // Operators are compared as literal text: "=", "≠",
-                                                        // "&lt;" and ">". An operator outside this set never
+                                                        // "<" and ">". An operator outside this set never
                                                         // matches, so the token ends up false.
                                                         if (operator1.Equals("="))
                                                         {
@@ -616,7 +616,7 @@ namespace PMisuseAn.behaviour.model
                                                                 }
                                                             }
                                                         }
-                                                        else if (operator1.Equals("&lt;"))
+                                                        else if (operator1.Equals("<"))
                                                         {
                                                             if (actionAttribute.name.Equals(_subject))
                                                             {

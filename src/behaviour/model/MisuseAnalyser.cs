@@ -66,8 +66,8 @@ namespace PMisuseAn.behaviour.model
                         //generate a tokenised model of the policy statement
                         statAnalyser.ifThenUnlessContentTokenisation(policy.statement);
 
-                        violationFlag = true;
-                        //conduct a cache test using the context instance on the policy statement
+                        //run the applicable-if test of the policy statement on the context instance
+                        violationFlag = ApplicableIfTest.applicableIfAnalysis(sendAgent, receiveAgent, subjectAgent, message_s, message_t, parameterisedContextInstances_x, statAnalyser, contextInstance);
                         if (violationFlag)
                         {
                             string thenTemporalType = getThenTemporalType(policy);
@@ -90,7 +90,7 @@ namespace PMisuseAn.behaviour.model
                             //Henceforth
                             else if (thenTemporalType.Equals("HENCEFORTH"))
                             {
-                                thenResult = NextSatisfactionTest.nextSatisfactionAnalysis(sendAgent, receiveAgent, subjectAgent, message_s, message_t, parameterisedContextInstances_x, statAnalyser.tokenisedUnlessContent, contextInstance);
+                                thenResult = NextSatisfactionTest.nextSatisfactionAnalysis(sendAgent, receiveAgent, subjectAgent, message_s, message_t, parameterisedContextInstances_x, statAnalyser.tokenisedThenContent, contextInstance);
                             }
                             //Next-Time
                             else if (thenTemporalType.Equals("NEXT-TIME"))
@@ -124,7 +124,7 @@ namespace PMisuseAn.behaviour.model
                                 //Henceforth
                                 else if (unlessTemporalType.Equals("HENCEFORTH"))
                                 {
-                                    thenResult = NextSatisfactionTest.nextSatisfactionAnalysis(sendAgent, receiveAgent, subjectAgent, message_s, message_t, parameterisedContextInstances_x, statAnalyser.tokenisedUnlessContent, contextInstance);
+                                    unlessResult = NextSatisfactionTest.nextSatisfactionAnalysis(sendAgent, receiveAgent, subjectAgent, message_s, message_t, parameterisedContextInstances_x, statAnalyser.tokenisedUnlessContent, contextInstance);
                                 }
                                 //Next-Time
                                 else if (unlessTemporalType.Equals("NEXT-TIME"))

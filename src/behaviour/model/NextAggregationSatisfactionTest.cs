@@ -627,7 +627,7 @@ namespace PMisuseAn.behaviour.model
                                                 {
                                                     Attribute attribHolder = attriben;
                                                     // operationResolver holds the text of the last
-                                                    // comparison token, such as "=", "≠", "&lt;" or ">",
+                                                    // comparison token, such as "=", "≠", "<" or ">",
                                                     // compared literally.
                                                     if (operationResolver.Equals("="))
                                                     {
@@ -667,7 +667,7 @@ namespace PMisuseAn.behaviour.model
                                                         }
 
                                                     }
-                                                    else if (operationResolver.Equals("&lt;"))
+                                                    else if (operationResolver.Equals("<"))
                                                     {
                                                         if (attribHolder.name.Equals(scopeVal))
                                                         {

@@ -199,7 +199,7 @@ namespace PMisuseAn.behaviour.model
                                                 }
                                             }
                                         }
-                                        else if (comparisonOperator.Equals("&lt;"))
+                                        else if (comparisonOperator.Equals("<"))
                                         {
                                             if (att.name.Equals(tokenValue))
                                             {

@@ -581,8 +581,7 @@ namespace PMisuseAn.behaviour.model
                                             double num2 = System.Convert.ToDouble(value);
                                             // A number only counts after an attribute token. The
                                             // comparison uses the operator from the last
-                                            // lessthan/greaterthan/equals/notequals token. "&lt;"
-                                            // is matched as the escaped text, not "<".
+                                            // lessthan/greaterthan/equals/notequals token.
                                             if (lastOperation.Equals("attribute"))
                                             {
                                                 Boolean f_continue = false;
@@ -630,7 +629,7 @@ namespace PMisuseAn.behaviour.model
                                                                 }
                                                             }
                                                         }
-                                                        else if (lastOperator.Equals("&lt;"))
+                                                        else if (lastOperator.Equals("<"))
                                                         {
                                                             if (at.name.Equals(currOperationAttr))
                                                             {

@@ -279,7 +279,7 @@ namespace PMisuseAn.behaviour.model
                                                                 }
                                                             }
                                                         }
-                                                        else if (tmpMathsOpp.Equals("&lt;"))
+                                                        else if (tmpMathsOpp.Equals("<"))
                                                         {
                                                             if (attributeItem.name.Equals(tmpValue))
                                                             {

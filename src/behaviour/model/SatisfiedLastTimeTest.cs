@@ -291,7 +291,7 @@ namespace PMisuseAn.behaviour.model
                                                                     }
                                                                 }
                                                             }
-                                                            else if (comparisonOperator.Equals("&lt;"))
+                                                            else if (comparisonOperator.Equals("<"))
                                                             {
                                                                 if (attribContent.name.Equals(previousIdentifier))
                                                                 {

@@ -230,7 +230,7 @@ namespace PMisuseAn.behaviour.model
                                                                 }
                                                             }
                                                         }
-                                                        else if (comparator.Equals("&lt;"))
+                                                        else if (comparator.Equals("<"))
                                                         {
                                                             if (a.name.Equals(attr_name))
                                                             {
