@@ -259,6 +259,53 @@ namespace PMisuseAn
             }
         }
         /// <summary>
+        /// Samples the value curve at x = 0, 0.1, ..., 1, the range of the sensitivity scores that
+        /// AdaptationStratagy interpolates on.
+        /// </summary>
+        private void reloadAttValueGraph()
+        {
+            x_AttVal = new double[11];
+            y_AttVal = new double[11];
+            computeCurve(x_AttVal, y_AttVal, attributeValueDampingFactor, isPveAttributeValueCorrelation, attributeValueExp);
+            drawCurve(plotter1, x_AttVal, y_AttVal);
+        }
+        /// <summary>
+        /// Samples the generality curve at x = 0, 0.1, ..., 1, the range of the obfuscation scores.
+        /// </summary>
+        private void reloadAttGenGraph()
+        {
+            x_attGen = new double[11];
+            y_attGen = new double[11];
+            computeCurve(x_attGen, y_attGen, attributeGenDampingFactor, isPveAttGenCorrelation, attGenExp);
+            drawCurve(plotter3, x_attGen, y_attGen);
+        }
+        /// <summary>
+        /// A positive correlation gives y = d·x, or y = 1 - e^(-d·x) when exponential (the same
+        /// slope d at 0, damped towards 1); a negative one gives 1 minus that. For example d = 2,
+        /// positive and linear, gives y = 1.2 at x = 0.6.
+        /// </summary>
+        private static void computeCurve(double[] x, double[] y, double d, bool isPve, bool isExp)
+        {
+            for (int i = 0; i < x.Length; i++)
+            {
+                x[i] = i / 10d;
+                double f = isExp ? 1 - Math.Exp(-d * x[i]) : d * x[i];
+                y[i] = isPve ? f : 1 - f;
+            }
+        }
+        private static void drawCurve(ChartPlotter plotter, double[] x, double[] y)
+        {
+            List<Point> points = new List<Point>();
+            for (int i = 0; i < x.Length; i++)
+            {
+                points.Add(new Point(x[i], y[i]));
+            }
+            EnumerableDataSource<Point> source = new EnumerableDataSource<Point>(points);
+            source.SetXYMapping(p => p);
+            plotter.Children.Add(new LineGraph(source));
+            plotter.Children.Add(new ElementMarkerPointsGraph(source) { Marker = new SampleMarker() { Size = 10, Brush = Brushes.Red } });
+        }
+        /// <summary>
         /// The meta thresholds are stored without any ordering against each other or against the
         /// base thresholds.
         /// </summary>

@@ -33,7 +33,7 @@ namespace PMisuseAn
         // link up from file based persistency for misuse mitigation "synthesis actions"
         private void setTableSource()
         {
-            var interactionList = ThreatAdaptationActionDescSerialisationEngine.getStackedAdaptationList();
+            var interactionList = ThreatAdaptationActionDescSerialisationEngine.getStackedAdaptationList(subjectAgentName);
 
             // Both collections get the same bindings in the same order. adList feeds the grid and
             // ad_bindings feeds the export, so they are filled together.
