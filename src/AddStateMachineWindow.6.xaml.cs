@@ -128,12 +128,12 @@ namespace PMisuseAn
                   // A mitigation transition that names a state not yet in the graph gets a new
                   // node id from genNodeID, labelled with that state name.
                   latest_target = genNodeID(glee_fsm_graph);
-                  glee_fsm_graph.NodeMap.Add(latest_target, transition.startState);
+                  glee_fsm_graph.NodeMap.Add(latest_target, new Node(latest_target) { LabelText = transition.startState });
                 }
                 if (oldNodeTarget == null)
                 {
                   oldNodeTarget = genNodeID(glee_fsm_graph);
-                  glee_fsm_graph.NodeMap.Add(oldNodeTarget, transition.endState);
+                  glee_fsm_graph.NodeMap.Add(oldNodeTarget, new Node(oldNodeTarget) { LabelText = transition.endState });
                 }
 
                 // The first green edge runs from the current chain start to the mitigation
@@ -310,12 +310,12 @@ namespace PMisuseAn
                 if (state_source == null)
                 {
                   state_source = genNodeID(glee_fsm_graph);
-                  glee_fsm_graph.NodeMap.Add(state_source, transition.startState);
+                  glee_fsm_graph.NodeMap.Add(state_source, new Node(state_source) { LabelText = transition.startState });
                 }
                 if (latest_target == null)
                 {
                   latest_target = genNodeID(glee_fsm_graph);
-                  glee_fsm_graph.NodeMap.Add(latest_target, transition.endState);
+                  glee_fsm_graph.NodeMap.Add(latest_target, new Node(latest_target) { LabelText = transition.endState });
                 }
                 // T[MIT-LINK] edges join consecutive mitigation transitions; the first one has
                 // nothing to join to.
@@ -471,12 +471,12 @@ namespace PMisuseAn
                   if (state_source == null)
                   {
                     state_source = genNodeID(glee_fsm_graph);
-                    glee_fsm_graph.NodeMap.Add(state_source, transition.startState);
+                    glee_fsm_graph.NodeMap.Add(state_source, new Node(state_source) { LabelText = transition.startState });
                   }
                   if (latest_target == null)
                   {
                     latest_target = genNodeID(glee_fsm_graph);
-                    glee_fsm_graph.NodeMap.Add(latest_target, transition.endState);
+                    glee_fsm_graph.NodeMap.Add(latest_target, new Node(latest_target) { LabelText = transition.endState });
                   }
                   if (oldNodeTarget != null)
                   {
@@ -665,12 +665,12 @@ namespace PMisuseAn
                     if (state_source == null)
                     {
                       state_source = genNodeID(glee_fsm_graph);
-                      glee_fsm_graph.NodeMap.Add(state_source, transition.startState);
+                      glee_fsm_graph.NodeMap.Add(state_source, new Node(state_source) { LabelText = transition.startState });
                     }
                     if (latest_target == null)
                     {
                       latest_target = genNodeID(glee_fsm_graph);
-                      glee_fsm_graph.NodeMap.Add(latest_target, transition.endState);
+                      glee_fsm_graph.NodeMap.Add(latest_target, new Node(latest_target) { LabelText = transition.endState });
                     }
                     if (oldNodeTarget != null)
                     {
@@ -812,12 +812,12 @@ namespace PMisuseAn
                       if (state_source == null)
                       {
                         state_source = genNodeID(glee_fsm_graph);
-                        glee_fsm_graph.NodeMap.Add(state_source, transition.startState);
+                        glee_fsm_graph.NodeMap.Add(state_source, new Node(state_source) { LabelText = transition.startState });
                       }
                       if (latest_target == null)
                       {
                         latest_target = genNodeID(glee_fsm_graph);
-                        glee_fsm_graph.NodeMap.Add(latest_target, transition.endState);
+                        glee_fsm_graph.NodeMap.Add(latest_target, new Node(latest_target) { LabelText = transition.endState });
                       }
                       if (oldNodeTarget != null)
                       {

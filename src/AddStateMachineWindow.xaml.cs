@@ -28,62 +28,6 @@ namespace PMisuseAn
     /// </summary>
     public partial class AddStateMachineWindow : Window
     {
-        internal System.Windows.Shapes.Rectangle rectangle1;
-        internal System.Windows.Controls.TreeView treeView1;
-        internal System.Windows.Controls.TreeViewItem state_machine_root;
-        internal System.Windows.Controls.TreeViewItem events;
-        internal System.Windows.Controls.TreeViewItem states;
-        internal System.Windows.Controls.TreeViewItem transitions;
-        internal System.Windows.Controls.Label label1;
-        /// <summary>
-        /// This single name box and description box are shared by the event, state, action and
-        /// transition editors, and each selection handler resets them to suit its own kind of item.
-        /// </summary>
-        internal System.Windows.Controls.TextBox new_ent_name_tb;
-        internal System.Windows.Controls.Label new_ent_Name_l;
-        internal System.Windows.Controls.Button apply_new_event_b;
-        internal System.Windows.Controls.TextBox new_ent_desc_tb;
-        internal System.Windows.Controls.Label desc_l;
-        internal System.Windows.Controls.Button update_event_b;
-        internal System.Windows.Controls.Button delete_event_b;
-        internal System.Windows.Controls.GroupBox new_event_ppties_gb;
-        internal System.Windows.Controls.Label label2;
-        internal System.Windows.Controls.RadioButton request_event_rb;
-        internal System.Windows.Controls.RadioButton response_event_rb;
-        internal System.Windows.Controls.Label label3;
-        internal System.Windows.Controls.CheckBox time_event_cb;
-        internal System.Windows.Controls.CheckBox signal_event_cb;
-        internal System.Windows.Controls.CheckBox call_event_cb;
-        internal System.Windows.Controls.CheckBox change_event_cb;
-        internal System.Windows.Controls.Button define_state_b;
-        internal System.Windows.Controls.Button update_state_b;
-        internal System.Windows.Controls.Button delete_state_b;
-        internal System.Windows.Controls.GroupBox operational_atts_gb;
-        internal System.Windows.Controls.ListBox agentAttributes_lb;
-        internal System.Windows.Controls.Label label4;
-        internal System.Windows.Controls.Label label5;
-        internal System.Windows.Controls.ListBox environmentAttributes_lb;
-        internal System.Windows.Controls.Button state_action_apply_b;
-        internal System.Windows.Controls.Button state_action_update_b;
-        internal System.Windows.Controls.Button state_action_delete_b;
-        internal System.Windows.Controls.GroupBox transitionPolicies_gb;
-        internal System.Windows.Controls.ListBox transition_policies_lb;
-        internal System.Windows.Controls.Label start_state_l;
-        internal System.Windows.Controls.ComboBox start_state_cb;
-        internal System.Windows.Controls.Label end_state_l;
-        internal System.Windows.Controls.ComboBox end_state_cb;
-        internal System.Windows.Controls.Label ass_event_l;
-        internal System.Windows.Controls.ComboBox associated_event_cb;
-        internal System.Windows.Controls.Button apply_new_state_transition_b;
-        internal System.Windows.Controls.Button update_new_state_transition_b;
-        internal System.Windows.Controls.Button delete_state_transition_b;
-        internal System.Windows.Controls.Grid glee_grid;
-        internal System.Windows.Forms.Integration.WindowsFormsHost fsm_wfh;
-        internal System.Windows.Controls.Button expand_graph_b;
-        internal System.Windows.Controls.CheckBox isCallableState_cb;
-        internal System.Windows.Controls.CheckBox isCallableTransition_cb;
-        private bool _contentLoaded;
-
         /// <summary>
         ///              Bunch of Flags are Defined as follows.
         ///                     isEventUpdate           = when event is being updated, makes this true;

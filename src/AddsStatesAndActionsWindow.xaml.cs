@@ -528,6 +528,10 @@ namespace PMisuseAn
             string state = tagsa[1];
             if (state != null && action != null)
             {
+                if (sel.IsChecked)
+                    MisUseAnObjectsDB.addStateActionMisusePointDB(action, state, machineName_, MainWindow.clusterName);
+                else if (!sel.IsChecked)
+                    MisUseAnObjectsDB.removeStateActionMisusePointDB(action, state, machineName_, MainWindow.clusterName);
                 loadStates();
                 genStateMachineGraph();
             }

@@ -542,7 +542,7 @@ namespace PMisuseAn
 
             }
 
-            updateStateRefSeqIndex();
+            updateTransitionRefSeqIndex();
 
             foreach (PMisuseAn.behaviour.model.Transition trans in allStateTransitions)
             {
