@@ -29,6 +29,77 @@ namespace PMisuseAn
     /// </summary>
     public partial class EmulationEnvironmentWindow : Window
     {
+        /// <summary>
+        /// Builds an MSAGL graph from the source agent's machine, reloaded from the current cluster
+        /// so that misuse points and start and end states set since the agent was loaded are seen.
+        /// Each state becomes a node keyed by its name, and each transition an edge between two
+        /// named states.
+        /// </summary>
+        private Microsoft.Msagl.Drawing.Graph CreateFSMGraph()
+        {
+            this.source_agent.assignedMachine = MisUseAnObjectsDB.loadStateMachineDB(this.source_agent.assignedMachine.machineName, MainWindow.clusterName);
+
+            sourceMachineStartState = MisUseAnObjectsDB.getStartState(this.source_agent.assignedMachine.machineName, MainWindow.clusterName);
+            sourceMachineEndState = MisUseAnObjectsDB.getEndState(this.source_agent.assignedMachine.machineName, MainWindow.clusterName);
+
+            Microsoft.Msagl.Drawing.Graph graph = new Microsoft.Msagl.Drawing.Graph();
+
+            Microsoft.Msagl.Drawing.Node glee_n;
+            foreach (State s in this.source_agent.assignedMachine.states)
+            {
+                glee_n = new Microsoft.Msagl.Drawing.Node(s.name);
+                // A state that is both start and end is drawn only as the start state.
+                if (sourceMachineStartState != null && s.name.Equals(sourceMachineStartState))
+                {
+                    glee_n.Attr.Shape = Microsoft.Msagl.Drawing.Shape.DoubleCircle;
+                    glee_n.Attr.AddStyle(Microsoft.Msagl.Drawing.Style.Rounded);
+                }
+                else if (sourceMachineEndState != null && s.name.Equals(sourceMachineEndState))
+                {
+                    glee_n.Attr.Shape = Microsoft.Msagl.Drawing.Shape.Circle;
+                    glee_n.Attr.AddStyle(Microsoft.Msagl.Drawing.Style.Bold);
+                    glee_n.Attr.AddStyle(Microsoft.Msagl.Drawing.Style.Dashed);
+                }
+                else
+                {
+                    glee_n.Attr.Shape = Microsoft.Msagl.Drawing.Shape.Circle;
+                }
+
+                graph.AddNode(glee_n);
+            }
+
+            string label;
+            foreach (Transition t in this.source_agent.assignedMachine.transitions)
+            {
+                // Edge labels join the transition name and its event, for example "t1(e)"; the
+                // misuse colouring splits them at '(' to find the transition.
+                label = t.transitionName + "(" + t.associatedEevent + ")";
+                graph.AddEdge(t.startState, label, t.endState);
+            }
+
+            return graph;
+        }
+
+        /// <summary>
+        /// Makes a node id from a counter that goes up by one each time the next key in the node
+        /// map equals the current count. For keys "0", "1", "2" met in that order it returns "3".
+        /// </summary>
+        private string genNodeID(Microsoft.Msagl.Drawing.Graph graph)
+        {
+            int counter = 0;
+
+            foreach (DictionaryEntry entry in graph.NodeMap)
+            {
+                string key = (string)entry.Key;
+                if (key.Equals("" + counter))
+                {
+                    counter++;
+                }
+            }
+
+            return "" + counter;
+        }
+
 
         /// <summary>
         /// Builds the agent's state machine graph and overlays misuse data. Misuse points without
@@ -200,13 +271,13 @@ namespace PMisuseAn
                                     if (currSourceNodeID == null)
                                     {
                                         currSourceNodeID = this.genNodeID(this.glee_fsm_graph);
-                                        this.glee_fsm_graph.NodeMap.Add(currSourceNodeID, mtrans.startState);
+                                        this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currSourceNodeID) { LabelText = mtrans.startState });
                                     }
 
                                     if (currTargetNodeID == null)
                                     {
                                         currTargetNodeID = this.genNodeID(this.glee_fsm_graph);
-                                        this.glee_fsm_graph.NodeMap.Add(currTargetNodeID, mtrans.endState);
+                                        this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currTargetNodeID) { LabelText = mtrans.endState });
                                     }
 
                                     // This green edge leads from the current chain position to the
@@ -447,13 +518,13 @@ namespace PMisuseAn
                                     if (currSourceNodeID == null)
                                     {
                                         currSourceNodeID = this.genNodeID(this.glee_fsm_graph);
-                                        this.glee_fsm_graph.NodeMap.Add(currSourceNodeID, mtrans.startState);
+                                        this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currSourceNodeID) { LabelText = mtrans.startState });
                                     }
 
                                     if (currTargetNodeID == null)
                                     {
                                         currTargetNodeID = this.genNodeID(this.glee_fsm_graph);
-                                        this.glee_fsm_graph.NodeMap.Add(currTargetNodeID, mtrans.endState);
+                                        this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currTargetNodeID) { LabelText = mtrans.endState });
                                     }
 
                                     // startNodeID is null for the first mitigation transition, so
@@ -648,13 +719,13 @@ namespace PMisuseAn
                                         if (currSourceNodeID == null)
                                         {
                                             currSourceNodeID = this.genNodeID(this.glee_fsm_graph);
-                                            this.glee_fsm_graph.NodeMap.Add(currSourceNodeID, mtrans.startState);
+                                            this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currSourceNodeID) { LabelText = mtrans.startState });
                                         }
 
                                         if (currTargetNodeID == null)
                                         {
                                             currTargetNodeID = this.genNodeID(this.glee_fsm_graph);
-                                            this.glee_fsm_graph.NodeMap.Add(currTargetNodeID, mtrans.endState);
+                                            this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currTargetNodeID) { LabelText = mtrans.endState });
                                         }
 
                                         if (startNodeID != null)
@@ -907,13 +978,13 @@ namespace PMisuseAn
                                         if (currSourceNodeID == null)
                                         {
                                             currSourceNodeID = this.genNodeID(this.glee_fsm_graph);
-                                            this.glee_fsm_graph.NodeMap.Add(currSourceNodeID, mtrans.startState);
+                                            this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currSourceNodeID) { LabelText = mtrans.startState });
                                         }
 
                                         if (currTargetNodeID == null)
                                         {
                                             currTargetNodeID = this.genNodeID(this.glee_fsm_graph);
-                                            this.glee_fsm_graph.NodeMap.Add(currTargetNodeID, mtrans.endState);
+                                            this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currTargetNodeID) { LabelText = mtrans.endState });
                                         }
 
                                         if (startNodeID != null)
@@ -1095,13 +1166,13 @@ namespace PMisuseAn
                                             if (currSourceNodeID == null)
                                             {
                                                 currSourceNodeID = this.genNodeID(this.glee_fsm_graph);
-                                                this.glee_fsm_graph.NodeMap.Add(currSourceNodeID, mtrans.startState);
+                                                this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currSourceNodeID) { LabelText = mtrans.startState });
                                             }
 
                                             if (currTargetNodeID == null)
                                             {
                                                 currTargetNodeID = this.genNodeID(this.glee_fsm_graph);
-                                                this.glee_fsm_graph.NodeMap.Add(currTargetNodeID, mtrans.endState);
+                                                this.glee_fsm_graph.AddNode(new Microsoft.Msagl.Drawing.Node(currTargetNodeID) { LabelText = mtrans.endState });
                                             }
 
                                             if (startNodeID != null)

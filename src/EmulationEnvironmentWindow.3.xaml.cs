@@ -25,6 +25,12 @@ namespace PMisuseAn
     /// </summary>
     public partial class EmulationEnvironmentWindow : Window
     {
+        public void loadAllAgents_cb()
+        {
+            agentNames = MisUseAnObjectsDB.loadAllAgentNames(MainWindow.clusterName);
+            agent_names_cb.ItemsSource = agentNames;
+        }
+
         private void agent_names_cb_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // selected agent name
@@ -98,19 +104,6 @@ namespace PMisuseAn
                 loadDomainAttributes();
 
                 loadExistingPolicies();
-
-                add_att_b.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
-                add_att_b.AddHandler(Button.ClickEvent, new RoutedEventHandler(add_att_b_Click))));
-
-                refresh_att_b.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
-                refresh_att_b.AddHandler(Button.ClickEvent, new RoutedEventHandler(refresh_att_Button_Click))));
-
-
-                new_policy_b.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
-                new_policy_b.AddHandler(Button.ClickEvent, new RoutedEventHandler(new_policy_b_Click))));
-
-                new_aggregationrule_b.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
-                new_aggregationrule_b.AddHandler(Button.ClickEvent, new RoutedEventHandler(new_aggregationrule_b_Click))));
 
 
 
@@ -642,6 +635,35 @@ namespace PMisuseAn
             isCallableTransition_cb.Visibility = Visibility.Visible;
         }
 
+        /// <summary>
+        /// The start and end combo boxes are filled from the agent machine's states, the event
+        /// combo box from its events.
+        /// </summary>
+        private void reloadEntsInComboBox()
+        {
+            allExisitngEvents = source_agent.assignedMachine.events;
+            this.start_state_cb.Items.Clear();
+            this.end_state_cb.Items.Clear();
+            this.associated_event_cb.Items.Clear();
+
+            allExistingStates = source_agent.assignedMachine.states;
+            if (allExistingStates != null)
+            {
+                foreach (State st in allExistingStates)
+                {
+                    start_state_cb.Items.Add(st.name);
+                    end_state_cb.Items.Add(st.name);
+                }
+            }
+            if (allExisitngEvents != null)
+            {
+                foreach (Event evn in allExisitngEvents)
+                {
+                    associated_event_cb.Items.Add(evn.name);
+                }
+            }
+        }
+
 
 
 
@@ -917,7 +939,71 @@ namespace PMisuseAn
 
         }
 
+        /// <summary>
+        /// Toggles the checkbox's policy id on the transition being built and keeps DO[NILL] in
+        /// step: it is ticked when no policy remains and cleared when another policy is chosen.
+        /// </summary>
+        private void transition_policy_Checked(object sender, RoutedEventArgs e)
+        {
+            CheckBox tmp_cb = (CheckBox)sender;
+            string selectedPolicyID = (string)tmp_cb.Tag;
 
+            if (newStateTransition == null)
+            {
+                newStateTransition = new Transition();
+                newStateTransition.machineName = source_agent.assignedMachine.machineName;
+            }
+            // Each firing toggles the id, so Checked and Unchecked both flip membership.
+            if (newStateTransition.policyIDs.Contains(selectedPolicyID))
+            {
+                newStateTransition.removePolicyPD(selectedPolicyID);
+            }
+            else
+            {
+                newStateTransition.addPolicyID(selectedPolicyID);
+            }
+
+            // f_empty_p stops this branch from running again. Setting donillcb.IsChecked re-enters
+            // this handler and adds the DO[NILL] id.
+            if (newStateTransition.policyIDs.Count() == 0)
+            {
+                if (!f_empty_p)
+                {
+                    f_empty_p = true;
+                    donillcb.IsEnabled = false;
+                    donillcb.IsChecked = true;
+                }
+            }
+            if (!(tmp_cb.Content.Equals("DO[NILL]")))
+            {
+                f_cont_p = false;
+                f_empty_p = false;
+                donillcb.IsChecked = false;
+                donillcb.IsEnabled = false;
+            }
+            else if (tmp_cb.Content.Equals("DO[NILL]") && newStateTransition.policyIDs.Count() > 0)
+            {
+                // With DO[NILL] plus other ids, the DO[NILL] id is removed once, guarded by
+                // f_cont_p, so that it does not sit alongside real policies.
+                if (!f_cont_p)
+                {
+                    f_cont_p = true;
+                    foreach (Policy p in policy_statements)
+                    {
+                        if (p.statement.Equals("DO[NILL]"))
+                        {
+                            if (newStateTransition.policyIDs.Count() > 1)
+                            {
+                                newStateTransition.policyIDs.Remove(p.id);
+                                donillcb.IsEnabled = false;
+                                donillcb.IsChecked = false;
+                                break;
+                            }
+                        }
+                    }
+                }
+            }
+        }
 
         /// <summary>
         /// Returns true when the current machine already has a transition with this name, start

@@ -716,5 +716,240 @@ namespace PMisuseAn
             isCallableTransition_cb.Visibility = Visibility.Hidden;
             genStateMachineGraph(source_agent.agentName);
         }
+
+        /// <summary>
+        /// Rebuilds the state tree from the agent's machine as stored, so that start and end
+        /// colours, misuse points and mitigation references follow what was last saved.
+        /// </summary>
+        void loadStates()
+        {
+            source_agent.assignedMachine = MisUseAnObjectsDB.loadStateMachineDB(source_agent.assignedMachine.machineName, MainWindow.clusterName);
+            allExistingStates = source_agent.assignedMachine.states;
+            loadStates(source_agent.assignedMachine);
+        }
+
+        /// <summary>
+        /// Rebuilds the state tree from the given machine, start and end taken from it. Each state
+        /// gets a child per action and its own context menu. The first child of the tree and of
+        /// each state is always the italic "New.." entry.
+        /// </summary>
+        void loadStates(StateMachine machine)
+        {
+            states.Items.Clear();
+            string startState = "";
+            if (machine.startState != null)
+                startState = machine.startState.name;
+            string endState = "";
+            if (machine.endState != null)
+                endState = machine.endState.name;
+            TreeViewItem newState = new TreeViewItem();
+            // The empty tag tells the selection handler that this row means "create a new state".
+            newState.Header = "New..     ";
+            newState.Tag = "";
+            newState.FontStyle = FontStyles.Italic;
+            newState.Foreground = Brushes.Blue;
+            newState.AddHandler(TreeViewItem.SelectedEvent, new RoutedEventHandler(state_TreeViewItem_Selected));
+            states.Items.Add(newState);
+            foreach (State state in machine.states)
+            {
+                TreeViewItem state_item = new TreeViewItem();
+                state_item.Header = state.name;
+                state_item.Tag = state.name;
+                state_item.AddHandler(TreeViewItem.SelectedEvent, new RoutedEventHandler(state_TreeViewItem_Selected));
+                if (state.name.Equals(startState))
+                    state_item.Foreground = Brushes.DarkSeaGreen;
+                else if (state.name.Equals(endState))
+                    state_item.Foreground = Brushes.DarkRed;
+                // Green for existing references is applied after OrangeRed, so references win over
+                // the misuse-point colour.
+                if (state.isMisusePoint)
+                    state_item.Background = Brushes.OrangeRed;
+                MitigationReferences refs = MisUseAnObjectsDB.loadStateMitigationReferencesDB(state.name, machine.machineName, MainWindow.clusterName);
+                if (!refs.isEmpty)
+                    state_item.Background = Brushes.Green;
+                TreeViewItem new_action = new TreeViewItem();
+                new_action.Header = "New.. (action)";
+                new_action.FontStyle = FontStyles.Italic;
+                new_action.Foreground = Brushes.Blue;
+                new_action.Tag = "new," + state.name;
+                new_action.AddHandler(TreeViewItem.SelectedEvent, new RoutedEventHandler(state_action_TreeViewItem_Selected));
+                state_item.Items.Add(new_action);
+                foreach (behaviour.model.Action action in state.actions)
+                {
+                    TreeViewItem action_item = new TreeViewItem();
+                    action_item.Header = action.name;
+                    // Tag layout "action,state" is what the action handlers split on.
+                    action_item.Tag = action.name + "," + state.name;
+                    action_item.AddHandler(TreeViewItem.SelectedEvent, new RoutedEventHandler(state_action_TreeViewItem_Selected));
+                    if (action.isMisusePoint)
+                        action_item.Background = Brushes.OrangeRed;
+                    MitigationReferences references = MisUseAnObjectsDB.loadStateActionMitigationReferencesDB(action.name, state.name, machine.machineName, MainWindow.clusterName);
+                    if (!references.isEmpty)
+                        action_item.Background = Brushes.Green;
+                    ContextMenu menu = new ContextMenu();
+                    menu.Height = 60;
+                    menu.Width = 150;
+                    MenuItem menu1 = new MenuItem();
+                    menu1.Header = "misuse point";
+                    menu1.Tag = action.name + "," + state.name;
+                    // Checked before the handlers are attached, so building the tree saves nothing.
+                    if (action.isMisusePoint)
+                        menu1.IsChecked = true;
+                    menu1.AddHandler(MenuItem.CheckedEvent, new RoutedEventHandler(misuse_point_state_action_clicked));
+                    menu1.AddHandler(MenuItem.UncheckedEvent, new RoutedEventHandler(misuse_point_state_action_clicked));
+                    menu1.HorizontalAlignment = HorizontalAlignment.Left;
+                    menu1.HorizontalContentAlignment = HorizontalAlignment.Right;
+                    menu1.FontSize = 10;
+                    menu1.IsCheckable = true;
+                    MenuItem menu2 = new MenuItem();
+                    menu2.Header = "Mitigation references";
+                    menu2.Tag = action.name + "," + state.name;
+                    // References can be edited only once the action is a misuse point.
+                    if (!action.isMisusePoint)
+                        menu2.IsEnabled = false;
+                    if (!references.isEmpty)
+                        menu2.IsChecked = true;
+                    menu2.AddHandler(MenuItem.CheckedEvent, new RoutedEventHandler(mitigation_references_state_action_clicked));
+                    menu2.AddHandler(MenuItem.UncheckedEvent, new RoutedEventHandler(mitigation_references_state_action_clicked));
+                    menu2.HorizontalAlignment = HorizontalAlignment.Left;
+                    menu2.HorizontalContentAlignment = HorizontalAlignment.Right;
+                    menu2.FontSize = 10;
+                    menu2.IsCheckable = true;
+                    menu.Items.Add(menu1);
+                    menu.Items.Add(menu2);
+                    action_item.ContextMenu = menu;
+                    state_item.Items.Add(action_item);
+                    state_item.IsExpanded = true;
+                }
+                ContextMenu menu_ = new ContextMenu();
+                menu_.Height = 110;
+                menu_.Width = 150;
+                MenuItem startmenuitem = new MenuItem();
+                startmenuitem.Header = "start state";
+                startmenuitem.Tag = state.name;
+                startmenuitem.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(start_state_clicked));
+                startmenuitem.HorizontalAlignment = HorizontalAlignment.Left;
+                startmenuitem.HorizontalContentAlignment = HorizontalAlignment.Right;
+                startmenuitem.FontSize = 10;
+                startmenuitem.Foreground = Brushes.DarkSeaGreen;
+                BitmapImage logo1 = new BitmapImage();
+                logo1.BeginInit();
+                logo1.UriSource = new Uri("/PMisuseAn;component/images/startstate.gif", UriKind.RelativeOrAbsolute);
+                logo1.EndInit();
+                Image image1 = new Image();
+                image1.Source = logo1;
+                startmenuitem.Icon = image1;
+                MenuItem endmenuitem = new MenuItem();
+                endmenuitem.Header = "end state";
+                endmenuitem.Tag = state.name;
+                endmenuitem.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(end_state_clicked));
+                endmenuitem.HorizontalAlignment = HorizontalAlignment.Left;
+                endmenuitem.HorizontalContentAlignment = HorizontalAlignment.Right;
+                endmenuitem.FontSize = 10;
+                endmenuitem.Foreground = Brushes.DarkRed;
+                BitmapImage logo2 = new BitmapImage();
+                logo2.BeginInit();
+                logo2.UriSource = new Uri("/PMisuseAn;component/images/stopstate.gif", UriKind.RelativeOrAbsolute);
+                logo2.EndInit();
+                Image image2 = new Image();
+                image2.Source = logo2;
+                endmenuitem.Icon = image2;
+                MenuItem menuitem1 = new MenuItem();
+                menuitem1.Header = "misuse point";
+                menuitem1.Tag = state.name;
+                if (state.isMisusePoint)
+                    menuitem1.IsChecked = true;
+                menuitem1.AddHandler(MenuItem.CheckedEvent, new RoutedEventHandler(misuse_point_state_clicked));
+                menuitem1.AddHandler(MenuItem.UncheckedEvent, new RoutedEventHandler(misuse_point_state_clicked));
+                menuitem1.HorizontalAlignment = HorizontalAlignment.Left;
+                menuitem1.HorizontalContentAlignment = HorizontalAlignment.Right;
+                menuitem1.FontSize = 10;
+                menuitem1.IsCheckable = true;
+                MenuItem menuitem2 = new MenuItem();
+                menuitem2.Header = "Mitigation references";
+                menuitem2.Tag = state.name;
+                if (!state.isMisusePoint)
+                    menuitem2.IsEnabled = false;
+                if (!refs.isEmpty)
+                    menuitem2.IsChecked = true;
+                menuitem2.AddHandler(MenuItem.CheckedEvent, new RoutedEventHandler(mitigation_references_state_clicked));
+                menuitem2.AddHandler(MenuItem.UncheckedEvent, new RoutedEventHandler(mitigation_references_state_clicked));
+                menuitem2.HorizontalAlignment = HorizontalAlignment.Left;
+                menuitem2.HorizontalContentAlignment = HorizontalAlignment.Right;
+                menuitem2.FontSize = 10;
+                menuitem2.IsCheckable = true;
+                menu_.Items.Add(startmenuitem);
+                menu_.Items.Add(endmenuitem);
+                menu_.Items.Add(menuitem1);
+                menu_.Items.Add(menuitem2);
+                state_item.ContextMenu = menu_;
+                states.Items.Add(state_item);
+            }
+        }
+
+        private void start_state_clicked(object sender, RoutedEventArgs e)
+        {
+            MenuItem sel = (MenuItem)sender;
+            string tag = (string)sel.Tag;
+            if (tag != null)
+            {
+                // The whole machine is saved with its new start state; loadStates reads it back.
+                source_agent.assignedMachine.startState = source_agent.assignedMachine.getStateX(tag);
+                MisUseAnObjectsDB.addStateMachineDB(source_agent.assignedMachine, MainWindow.clusterName);
+                loadStates();
+                genStateMachineGraph(source_agent.agentName);
+            }
+        }
+
+        private void end_state_clicked(object sender, RoutedEventArgs e)
+        {
+            MenuItem sel = (MenuItem)sender;
+            string tag = (string)sel.Tag;
+            if (tag != null)
+            {
+                source_agent.assignedMachine.endState = source_agent.assignedMachine.getStateX(tag);
+                MisUseAnObjectsDB.addStateMachineDB(source_agent.assignedMachine, MainWindow.clusterName);
+                loadStates();
+                genStateMachineGraph(source_agent.agentName);
+            }
+        }
+
+        /// <summary>
+        /// Handles both Checked and Unchecked of a state's "misuse point" item. The reload
+        /// re-enables or disables its "Mitigation references" item.
+        /// </summary>
+        private void misuse_point_state_clicked(object sender, RoutedEventArgs e)
+        {
+            MenuItem sel = (MenuItem)sender;
+            string tag = (string)sel.Tag;
+            if (tag != null)
+            {
+                if (sel.IsChecked)
+                    MisUseAnObjectsDB.addStateMisusePointDB(tag, source_agent.assignedMachine.machineName, MainWindow.clusterName);
+                else
+                    MisUseAnObjectsDB.removeStateMisusePointDB(tag, source_agent.assignedMachine.machineName, MainWindow.clusterName);
+                loadStates();
+                genStateMachineGraph(source_agent.agentName);
+            }
+        }
+
+        /// <summary>
+        /// Opens the reference editor for one state; the tag is the state name and the dialog's
+        /// caption. After it closes the references are written back whole.
+        /// </summary>
+        private void mitigation_references_state_clicked(object sender, RoutedEventArgs e)
+        {
+            MenuItem sel = (MenuItem)sender;
+            string tag = (string)sel.Tag;
+            if (tag != null)
+            {
+                MitigationReferences refs = MisUseAnObjectsDB.loadStateMitigationReferencesDB(tag, source_agent.assignedMachine.machineName, MainWindow.clusterName);
+                new MitigationReferenceWindow(refs, source_agent.assignedMachine.machineName, tag) { Owner = (Window)Parent }.ShowDialog();
+                MisUseAnObjectsDB.addStateMitigationReferencesDB(tag, refs, source_agent.assignedMachine.machineName, MainWindow.clusterName);
+                loadStates();
+                loadTransitions();
+                genStateMachineGraph(source_agent.agentName);
+            }
+        }
     }
 }

@@ -649,5 +649,52 @@ namespace PMisuseAn
             isCallableTransition_cb.Visibility = Visibility.Hidden;
 
         }
+
+        /// <summary>
+        /// Handles both Checked and Unchecked of an action's "misuse point" item. The tag is
+        /// "action,state"; IsChecked after the toggle decides between setting and clearing it.
+        /// </summary>
+        private void misuse_point_state_action_clicked(object sender, RoutedEventArgs e)
+        {
+            MenuItem sel = (MenuItem)sender;
+            string tag = (string)sel.Tag;
+            string[] tagsa = tag.Split(',');
+
+            string action = tagsa[0];
+            string state = tagsa[1];
+            if (state != null && action != null)
+            {
+                if (sel.IsChecked)
+                    MisUseAnObjectsDB.addStateActionMisusePointDB(action, state, source_agent.assignedMachine.machineName, MainWindow.clusterName);
+                else
+                    MisUseAnObjectsDB.removeStateActionMisusePointDB(action, state, source_agent.assignedMachine.machineName, MainWindow.clusterName);
+                loadStates();
+                genStateMachineGraph(source_agent.agentName);
+            }
+        }
+
+        /// <summary>
+        /// Opens the reference editor for one action of one state, tag "action,state". The dialog
+        /// edits the loaded references in place; after it closes they are written back whole.
+        /// </summary>
+        private void mitigation_references_state_action_clicked(object sender, RoutedEventArgs e)
+        {
+            MenuItem sel = (MenuItem)sender;
+            string tag = (string)sel.Tag;
+            string[] tagsa = tag.Split(',');
+            string action = tagsa[0];
+            string state = tagsa[1];
+            if (state != null && action != null)
+            {
+                MitigationReferences refs = MisUseAnObjectsDB.loadStateActionMitigationReferencesDB(action, state, source_agent.assignedMachine.machineName, MainWindow.clusterName);
+                // Example caption for action "check" in state "Auth": "Auth(check)".
+                String context = state + "(" + action + ")";
+                new MitigationReferenceWindow(refs, source_agent.assignedMachine.machineName, context) { Owner = (Window)Parent }.ShowDialog();
+                MisUseAnObjectsDB.addStateActionMitigationReferencesDB(action, state, refs, source_agent.assignedMachine.machineName, MainWindow.clusterName);
+                loadStates();
+                loadTransitions();
+                genStateMachineGraph(source_agent.agentName);
+            }
+        }
     }
 }

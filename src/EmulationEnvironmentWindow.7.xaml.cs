@@ -598,12 +598,7 @@ namespace PMisuseAn
                 open_att_b.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                 open_att_b.VerticalAlignment = System.Windows.VerticalAlignment.Top;
                 open_att_b.Content = att.name;
-                open_att_b.Dispatcher.Invoke(
-                            new Action(() =>
-                            {
-                            }),
-                            System.Windows.Threading.DispatcherPriority.Normal
-                        );
+                open_att_b.AddHandler(Button.ClickEvent, new RoutedEventHandler(open_att_b_Click));
                 content_name.Content = open_att_b;
                 // The count is read before the row is added, so the first row (count 0) is tinted
                 // and then every other row. For example rows 1, 3 and 5.

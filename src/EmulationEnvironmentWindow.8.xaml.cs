@@ -180,6 +180,7 @@ namespace PMisuseAn {
         }
         private void add_att_b_Click(object sender, RoutedEventArgs e) {
             AddActorAttributeWindow aw = new AddActorAttributeWindow(this);
+            aw.isNewAttribute = true;
             aw.Owner = (Window)this.Parent;
             aw.ShowDialog();
         }

@@ -24,6 +24,7 @@ using System.Data.OleDb;
 using System.Windows.Forms;
 using PMisuseAn.io;
 using Microsoft.Msagl.Drawing;
+using PMisuseAn.behaviour.adaptation;
 
 namespace PMisuseAn
 {
@@ -239,9 +240,10 @@ namespace PMisuseAn
                 // calls can tell a reset apart from a normal redraw.
                 stopCall = true;
 
-                // Only the display sequence number is reset. interactionSeqNo and seqTimeline keep
+                // Only the display sequence numbers are reset. interactionSeqNo and seqTimeline keep
                 // counting.
                 int_seq_no = 1;
+                int_seq_no_specific = 1;
                 
                 specific_lb_1.Items.Clear();
                 general_context_lb.Items.Clear();
@@ -549,6 +551,153 @@ namespace PMisuseAn
             }
             attributesList = null;
             sendReceiveContextAgent = null;
+        }
+
+        /// <summary>
+        /// Raises agentGraphChanged. Its handler genAgentsGraphEvent starts the timer whose ticks
+        /// drive the emulation.
+        /// </summary>
+        private void agentGraphRedraw()
+        {
+            if (agentGraphChanged != null)
+                agentGraphChanged(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Shows the agents graph in agents_viewer: a node per agent and, for every exchange so
+        /// far, an edge from the sender to the receiver labelled with the message. During Stop
+        /// agentsGraph is null, so the viewer is cleared and the next run starts a new graph.
+        /// </summary>
+        private void genAgentsGraph()
+        {
+            if (!stopCall)
+            {
+                if (agentsGraph == null)
+                {
+                    agentsGraph = new Graph();
+                    foreach (Agent agent in allAgents)
+                    {
+                        agentsGraph.AddNode(new Node(agent.agentName));
+                    }
+                }
+                String message = message_s != null ? message_s.name : message_t.transitionName;
+                agentsGraph.AddEdge(sendAgent.agentName, message, receiveAgent.agentName);
+            }
+            this.agents_viewer.Graph = agentsGraph;
+            this.agents_viewer.BackColor = System.Drawing.Color.White;
+            this.agents_viewer.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.agents_wfh.Child = agents_viewer;
+        }
+
+        /// <summary>
+        /// Lists the tick's exchange as one numbered line in general_context_lb and, when the
+        /// source agent sends, receives or is the subject, in specific_lb_1 as well. The line's
+        /// tooltip holds the context instances of the exchange.
+        /// </summary>
+        private void updateContextInteractionHistory(List<Object> ctx, Dictionary<Dictionary<Agent, Agent>, ListDictionary> sendReceive)
+        {
+            String exchange = exchangeText(sendReceive);
+            String context = contextText(ctx);
+
+            general_context_lb.Items.Add(new ListBoxItem() { Content = int_seq_no + ". " + exchange, ToolTip = context });
+            general_context_lb.ScrollIntoView(general_context_lb.Items[general_context_lb.Items.Count - 1]);
+            int_seq_no++;
+
+            if (sendAgent.agentName.Equals(source_agent_name) || subjectAgent.agentName.Equals(source_agent_name) || receiveAgent.agentName.Equals(source_agent_name))
+            {
+                specific_lb_1.Items.Add(new ListBoxItem() { Content = int_seq_no_specific + ". " + exchange, ToolTip = context });
+                specific_lb_1.ScrollIntoView(specific_lb_1.Items[specific_lb_1.Items.Count - 1]);
+                int_seq_no_specific++;
+            }
+        }
+
+        /// <summary>
+        /// Runs the adaptation strategy on the threats found in this tick and writes the resulting
+        /// adaptation description to the source agent's adaptation history, which
+        /// ThreatMitigationHistoryWindow lists. The strategy reads the curves and thresholds of the
+        /// adaptation settings, so nothing is written until they have been opened.
+        /// </summary>
+        private void updateAnalysisThreatHistory(List<Object> ctx, Dictionary<Dictionary<Agent, Agent>, ListDictionary> sendReceive)
+        {
+            if (!AdaptationMgtConfigWindow.isAdaptationConfigured)
+                return;
+
+            // A found misuse is the analyser's newest threat list. A potential misuse is cached
+            // instead, on the context instances of the tick that found it.
+            List<Threat> newestThreats = new List<Threat>();
+            if (misuseAnalyser.misuseFound)
+                newestThreats.AddRange(misuseAnalyser.threats[misuseAnalyser.threats.Count - 1]);
+            foreach (Threat threat in misuseAnalyser.cachePotentialThreats)
+            {
+                if (threat.violatingParameterisedContextInstances == ctx)
+                    newestThreats.Add(threat);
+            }
+            if (newestThreats.Count == 0)
+                return;
+
+            String adaptationAction = AdaptationStratagy.getAdaptationStratagy(newestThreats);
+            AdaptationDescriptor ad = new AdaptationDescriptor(newestThreats,
+                                                                AdaptationStratagy.threathenedOperationalAttributes,
+                                                                adaptationAction,
+                                                                AdaptationStratagy.maxUtilityFunctions,
+                                                                AdaptationStratagy.sensitivity_level_utilitys,
+                                                                AdaptationStratagy.obf_level_utilitys,
+                                                                AdaptationStratagy.sensitivity_level_constant,
+                                                                AdaptationStratagy.obf_level_constant,
+                                                                AdaptationStratagy.decisions,
+                                                                AdaptationStratagy.adaptationRule,
+                                                                AdaptationStratagy.metaAdaptationRule,
+                                                                AdaptationStratagy.threatFrequencys,
+                                                                AdaptationStratagy.h_adaptationActionss);
+
+            List<String> policies = new List<String>();
+            List<String> rationales = new List<String>();
+            foreach (Threat threat in newestThreats)
+            {
+                if (!policies.Contains(threat.violatedPolicy.statement))
+                    policies.Add(threat.violatedPolicy.statement);
+                if (threat.rationalle != null && !rationales.Contains(threat.rationalle))
+                    rationales.Add(threat.rationalle);
+            }
+
+            MisUseAnObjectsDB.writeAdaptationDescription(ad, String.Join("; ", policies), exchangeText(sendReceive), contextText(ctx),
+                                                         String.Join("; ", rationales), seqTimeline, source_agent_name);
+        }
+
+        /// <summary>
+        /// The exchange as text, for example "A -> B: C.login" for sender A, receiver B, subject C
+        /// and the message login (a state or a transition).
+        /// </summary>
+        private String exchangeText(Dictionary<Dictionary<Agent, Agent>, ListDictionary> sendReceive)
+        {
+            List<String> exchanges = new List<String>();
+            foreach (KeyValuePair<Dictionary<Agent, Agent>, ListDictionary> pairs in sendReceive)
+            {
+                foreach (KeyValuePair<Agent, Agent> p in pairs.Key)
+                {
+                    foreach (DictionaryEntry content in pairs.Value)
+                    {
+                        String message = content.Value is State ? ((State)content.Value).name : ((Transition)content.Value).transitionName;
+                        exchanges.Add(p.Key.agentName + " -> " + p.Value.agentName + ": " + ((Agent)content.Key).agentName + "." + message);
+                    }
+                }
+            }
+            return String.Join("; ", exchanges);
+        }
+
+        /// <summary>
+        /// The context instances' attributes as text, for example "location=home, time=night".
+        /// </summary>
+        private String contextText(List<Object> ctx)
+        {
+            List<String> attributes = new List<String>();
+            foreach (Object o in ctx)
+            {
+                Attribute a = o as Attribute;
+                if (a != null)
+                    attributes.Add(a.name + "=" + a.activeDomain);
+            }
+            return String.Join(", ", attributes);
         }
 
     }
