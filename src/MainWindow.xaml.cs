@@ -21,6 +21,7 @@ namespace PMisuseAn
             // The list is static, so creating another window replaces the list seen by every other
             // user.
             policies = new List<Policy>();            
+            Navigate(ContextInterface.ci);
         }
     }
 }
