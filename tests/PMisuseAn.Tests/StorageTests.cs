@@ -115,4 +115,18 @@ public class ProjectContentTests : Store
         Assert.Equal(new[] { "ward" }, MisUseAnObjectsDB.loadAllGroupNamesDB(Cluster));
         Assert.Equal("bob", Assert.Single(MisUseAnObjectsDB.loadGroupDB("ward", Cluster).members).agentName);
     }
+
+    [Fact]
+    public void AnAttributeGetsTheAggregationStatementsOfTheAttributesItsStatementsName()
+    {
+        foreach (string n in new[] { "name", "dob", "postcode" })
+            AttributeSerialisationEngine.serialise(n, Cluster, Wrap<AttributeDB>("attribute", new Attribute { name = n }));
+        foreach (string st in new[] { "name ⊨ dob", "dob ⊨ postcode" })
+            AttributeAggregationStatementSerialisationEngine.serialise(Wrap<AttributeAggregationStatementDB>("aggregationStatement", st), Cluster);
+        Attribute name = MisUseAnObjectsDB.findAttribute("name", Cluster);
+
+        MisUseAnObjectsDB.loadAggregateAttributes(name, Cluster);
+
+        Assert.Equal(new[] { "dob ⊨ postcode", "name ⊨ dob" }, name.aggregation_statements.OrderBy(a => a));
+    }
 }
