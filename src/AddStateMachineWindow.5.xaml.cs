@@ -658,7 +658,7 @@ namespace PMisuseAn
         /// Keys met out of order do not move the counter, so the result depends on the order in
         /// which the map gives back its entries.
         /// </summary>
-        private string genNodeID(Graph graph)
+        internal static string genNodeID(Graph graph)
         {
             int counter = 0;
             

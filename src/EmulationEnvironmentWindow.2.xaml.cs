@@ -81,23 +81,11 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// Makes a node id from a counter that goes up by one each time the next key in the node
-        /// map equals the current count. For keys "0", "1", "2" met in that order it returns "3".
+        /// Node ids are made as in the state-machine editor.
         /// </summary>
         private string genNodeID(Microsoft.Msagl.Drawing.Graph graph)
         {
-            int counter = 0;
-
-            foreach (DictionaryEntry entry in graph.NodeMap)
-            {
-                string key = (string)entry.Key;
-                if (key.Equals("" + counter))
-                {
-                    counter++;
-                }
-            }
-
-            return "" + counter;
+            return AddStateMachineWindow.genNodeID(graph);
         }
 
 
