@@ -8,7 +8,7 @@ namespace PMisuseAn.util
 {
     public class PolicyStatementAnalyser
     {
-        private static List<Attribute> agentAttributes = MisUseAnObjectsDB.loadAgentAttributes(MainWindow.clusterName);
+        private List<Attribute> agentAttributes = MisUseAnObjectsDB.loadAgentAttributes(MainWindow.clusterName);
         private List<Attribute> functionalAttributes = MisUseAnObjectsDB.loadFunctionalAttributes(MainWindow.clusterName);
         private List<Attribute> environmentalAttributes = MisUseAnObjectsDB.loadEnvironmentAttributes(MainWindow.clusterName);
         private List<Attribute> regulatoryAttributes = MisUseAnObjectsDB.loadRegulatoryAttributes(MainWindow.clusterName);
@@ -336,7 +336,7 @@ namespace PMisuseAn.util
             }
             else
             {
-                foreach (Attribute anA in PolicyStatementAnalyser.agentAttributes)
+                foreach (Attribute anA in agentAttributes)
                 {
 					if (anA.name.Equals(word))
 					{

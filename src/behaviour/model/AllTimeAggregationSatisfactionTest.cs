@@ -565,7 +565,8 @@ namespace PMisuseAn.behaviour.model
                                             }
                                             if (!attribMatched)
                                             {
-                                                historyIndexWithoutResults.Add(tokenIndex, false);
+                                                historyIndexWithoutResults.Add(indexed, false);
+                                                indexed++;
                                             }
                                         }
                                         else if (tokenisedContentKey.Equals("temporalconstraint"))
@@ -942,7 +943,8 @@ namespace PMisuseAn.behaviour.model
                                             {
                                                 groupFunctionMatch = false;
                                             }
-                                            historyIndexWithoutResults.Add(tokenIndex, true);
+                                            historyIndexWithoutResults.Add(indexed, true);
+                                            indexed++;
                                         }
                                         else if (tokenisedContentKey.Equals("closingsquarebracket"))
                                         {
@@ -975,6 +977,7 @@ namespace PMisuseAn.behaviour.model
                                 {
                                     tokenisedContentWithCaptureResults.Add(historyIndexWithoutResults, "NOJOIN");
                                 }
+                                historyIndexWithoutResults = new ListDictionary();
                                 //processing Join here                                       
                                 foreach (DictionaryEntry tokenisedContentWithCaptureResultsStore in tokenisedContentWithCaptureResults)
                                 {

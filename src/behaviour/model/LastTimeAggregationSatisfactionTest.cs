@@ -521,9 +521,11 @@ namespace PMisuseAn.behaviour.model
                                                 _attribute = key;
                                             }
                                         }
-                                        // The token's own id is used as the key here, instead of
-                                        // the counter.
-                                        if (!found) currentEval1.Add(id1, false);
+                                        if (!found)
+                                        {
+                                            currentEval1.Add(totalInteractions, false);
+                                            totalInteractions++;
+                                        }
                                     }
                                     else if (key.Equals("temporalconstraint"))
                                     {
@@ -884,7 +886,8 @@ namespace PMisuseAn.behaviour.model
                                         {
                                             function_join = false;
                                         }
-                                        currentEval1.Add(id1, true);
+                                        currentEval1.Add(totalInteractions, true);
+                                        totalInteractions++;
                                     }
                                     else if (key.Equals("closingsquarebracket"))
                                     {
@@ -900,10 +903,10 @@ namespace PMisuseAn.behaviour.model
 
                             }
 
-                            // data1 and currentEval1 live outside the history loops, so clauses
-                            // from earlier records are still present. If this clause object is
-                            // already a key, a copy is added instead, since ListDictionary.Add
-                            // throws on a duplicate key.
+                            // data1 lives outside the history loops, so clauses from earlier
+                            // records are still present. If this clause object is already a key,
+                            // a copy is added instead, since ListDictionary.Add throws on a
+                            // duplicate key.
                             if (data1.Contains(currentEval1))
                             {
                                 ListDictionary data2 = new ListDictionary();
@@ -917,6 +920,7 @@ namespace PMisuseAn.behaviour.model
                             {
                                 data1.Add(currentEval1, "NOJOIN");
                             }
+                            currentEval1 = new ListDictionary();
                             bool logicallyConjoinValue = false;
                             foreach (DictionaryEntry item2 in data1)
                             {

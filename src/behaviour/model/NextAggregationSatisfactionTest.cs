@@ -419,7 +419,7 @@ namespace PMisuseAn.behaviour.model
             ListDictionary scopeEval = new ListDictionary();
             String temporalconds = "";
             // Starts the synthetic keys for scopeEval at the history size, so new keys follow on
-            // from that count. Keys taken from indexKey can still clash with them.
+            // from that count.
             int totalEntriesActual = HistorySerialisationEngine.totalInteractions();
             bool isSatisfied = false;
             
@@ -560,10 +560,8 @@ namespace PMisuseAn.behaviour.model
                                     }
                                     if (!satisfied1)
                                     {
-                                        // Uses the token's own index as key, unlike the other
-                                        // branches. If this collides with an existing key,
-                                        // ListDictionary.Add throws.
-                                        scopeEval.Add(indexKey, false);
+                                        scopeEval.Add(totalEntriesActual, false);
+                                        totalEntriesActual++;
                                     }
                                 }
                                 else  if (keyEntr.Equals("temporalconstraint"))
@@ -956,9 +954,8 @@ namespace PMisuseAn.behaviour.model
                                     {
                                         groupfunc = false;
                                     }
-                                    // Uses indexKey rather than the running counter, so this key
-                                    // can collide with earlier entries.
-                                    scopeEval.Add(indexKey, true);
+                                    scopeEval.Add(totalEntriesActual, true);
+                                    totalEntriesActual++;
                                 }
                                 else  if(keyEntr.Equals("closingsquarebracket")){
                                     scopeEval.Add(totalEntriesActual, true);

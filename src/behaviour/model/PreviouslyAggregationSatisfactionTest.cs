@@ -411,9 +411,7 @@ namespace PMisuseAn.behaviour.model
               
             
             // Token results are keyed by a counter that starts at the interaction total, so keys
-            // stay unique across interactions in one call. The exceptions are the pos keys used
-            // for unmatched functional attributes and closing brackets, where ListDictionary.Add
-            // throws ArgumentException if a key repeats.
+            // stay unique across interactions in one call.
             int clst = tag;
             Stack<int> stackedInteractionList = HistorySerialisationEngine.getStackedInteractionList();
             // The order is the stack's enumeration order, newest pushed first.
@@ -535,9 +533,8 @@ namespace PMisuseAn.behaviour.model
                                         }
                                         if (!f_continue){
                                         
-                                            // Keyed by token position rather than clst; see the
-                                            // note on clst above.
-                                            permutation.Add(pos, false);}
+                                            permutation.Add(clst, false);
+                                            clst++;}
                                     }
                                     else if (key.Equals("temporalconstraint"))
                                     {
@@ -922,8 +919,8 @@ namespace PMisuseAn.behaviour.model
                                         {
                                             nextOperationBracketOpen = false;
                                         }
-                                        // Keyed by the token position; see the note on clst above.
-                                        permutation.Add(pos, true);
+                                        permutation.Add(clst, true);
+                                        clst++;
                                     }
                                     else if (key.Equals("closingsquarebracket"))
                                     {
@@ -937,9 +934,8 @@ namespace PMisuseAn.behaviour.model
                                     }
                                 }
                             }
-                            // ListDictionary uses reference equality, so this only matches when no
-                            // "and"/"or" token reset permutation. In that case a copy is added to
-                            // avoid a duplicate-key exception.
+                            // ListDictionary uses reference equality; a copy is added if this
+                            // permutation object is already a key.
                             if (permutationClauses.Contains(permutation))
                             {
                                 ListDictionary perm = new ListDictionary();
@@ -953,6 +949,7 @@ namespace PMisuseAn.behaviour.model
                             {
                                 permutationClauses.Add(permutation, "NOJOIN");
                             }
+                            permutation = new ListDictionary();
                         }
 
                         // Folds the clauses in order. A clause is true only if none of its tokens

@@ -574,10 +574,8 @@ namespace PMisuseAn.behaviour.model
                                 }
                             }
 
-                            // If no connector came after the last group, the same newItem instance
-                            // may already be a key from an earlier matching interaction. A copy is
-                            // added in that case, because adding the same reference again would
-                            // throw.
+                            // Keys are compared by reference; a copy is added if this newItem
+                            // instance is already a key.
                             if (interactionInstanceHolder.Contains(newItem))
                             {
                                 ListDictionary newItemInner = new ListDictionary();
@@ -585,14 +583,13 @@ namespace PMisuseAn.behaviour.model
                                 {
                                     newItemInner.Add(kvpTwoEntry.Key, kvpTwoEntry.Value);
                                 }
-                                // The copy shares the entries collected so far, so earlier entries
-                                // are counted again under the new key.
                                 interactionInstanceHolder.Add(newItemInner, "NOJOIN");
                             }                         
                             else
                             {
                                 interactionInstanceHolder.Add(newItem, "NOJOIN");
                             }
+                            newItem = new ListDictionary();
                         }
                     }
                 }

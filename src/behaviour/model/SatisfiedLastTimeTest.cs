@@ -173,7 +173,10 @@ namespace PMisuseAn.behaviour.model
                                         // When the entry has neither a state nor a transition, or
                                         // the name differs, the token is recorded as false.
                                         if (!functionalAttributeFound)
-                                            question.Add(id, false);
+                                        {
+                                            question.Add(testNumber, false);
+                                            testNumber++;
+                                        }
 
                         
                                     }
@@ -624,7 +627,8 @@ namespace PMisuseAn.behaviour.model
 
                                                 groupFunctionFound = false;
                                             }
-                                            question.Add(id, true);
+                                            question.Add(testNumber, true);
+                                            testNumber++;
                                         }
 
                                         else if (subExpression.Equals("closingsquarebracket")) //value = closingsquarebracket
@@ -649,12 +653,8 @@ namespace PMisuseAn.behaviour.model
                                     }
                                 }
 
-                                    // The question object is not replaced after a NOJOIN insert,
-                                    // so later matching history entries keep adding to it. When
-                                    // that same instance is already a key in test, adding it again
-                                    // would throw, so a snapshot copy is stored instead. The copy
-                                    // holds every entry gathered so far, including entries from
-                                    // earlier matches.
+                                    // ListDictionary compares keys by reference; a copy is
+                                    // stored if this question object is already a key.
                                     if (test.Contains(question))
                                     {
                                         ListDictionary questionInsert = new ListDictionary();
@@ -668,6 +668,7 @@ namespace PMisuseAn.behaviour.model
                                     {
                                         test.Add(question, "NOJOIN");
                                     }
+                                    question = new ListDictionary();
                             }
                         
 

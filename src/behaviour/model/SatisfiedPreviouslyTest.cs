@@ -506,6 +506,7 @@ namespace PMisuseAn.behaviour.model
                             {
                                 CNFListDictionary.Add(containingParentheses, "NOJOIN");
                             }
+                            containingParentheses = new ListDictionary();
                         }
                     }
                     // Groups are evaluated in the order they were added; each group's operator
