@@ -9,6 +9,7 @@ using System.Windows.Media.Imaging;
 using PMisuseAn.io;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Text.RegularExpressions;
 
 namespace PMisuseAn
 {
@@ -40,6 +41,8 @@ namespace PMisuseAn
 
         static readonly string[] openingSymbols = { "¬", "∧", "V", "⊨",
             "PREVIOUSLY", "EVENTUALLY", "NEXT-TIME", "LAST-TIME", "ALL-TIME", "HENCEFORTH" };
+
+        static readonly string[] temporalWords = { "PREVIOUSLY", "EVENTUALLY", "NEXT-TIME", "LAST-TIME", "ALL-TIME", "HENCEFORTH" };
 
         public AddPolicyWindow1()
         {
@@ -132,13 +135,30 @@ namespace PMisuseAn
             regulatoryAttributes_lb.ItemsSource = regulatoryAttributes.Select(a => a.name).ToList();
             attributes = agentAttributes.Concat(environmentalAttributes).Concat(regulatoryAttributes).ToList();
 
-            List<string> actors = new List<string> { "sender", "receiver", "subject" };
-            actors.AddRange(MisUseAnObjectsDB.loadActorNames(MainWindow.clusterName));
-            actors_lb.ItemsSource = actors;
+            actors_lb.ItemsSource = new List<string> { "sender", "receiver", "subject" };
             agents_lb.ItemsSource = MisUseAnObjectsDB.loadAllAgentNames(MainWindow.clusterName);
             groups_lb.ItemsSource = MisUseAnObjectsDB.loadAllGroupNamesDB(MainWindow.clusterName);
-            policyFunctions_lb.ItemsSource = MisUseAnObjectsDB.loadAllPolicyFunctions(MainWindow.clusterName);
-            groupFunctions_lb.ItemsSource = MisUseAnObjectsDB.loadAllGroupFunctions(MainWindow.clusterName);
+            loadFunctionList(policyFunctions_lb, MisUseAnObjectsDB.loadAllPolicyFunctions(MainWindow.clusterName));
+            loadFunctionList(groupFunctions_lb, MisUseAnObjectsDB.loadAllGroupFunctions(MainWindow.clusterName));
+        }
+
+        /// <summary>
+        /// The function lists hold items with the statement list's Delete menu; each item's Tag
+        /// is its list's kind.
+        /// </summary>
+        private void loadFunctionList(ListBox lb, List<string> functions)
+        {
+            lb.Items.Clear();
+            foreach (string function in functions)
+            {
+                ListBoxItem lbi = new ListBoxItem();
+                lbi.Content = function;
+                lbi.Tag = lb.Tag;
+                lbi.ContextMenu = deleteMenu(lbi, del_function_b_Click);
+                // A right click would select the item and so add it to the statement.
+                lbi.PreviewMouseRightButtonDown += (o, e) => e.Handled = true;
+                lb.Items.Add(lbi);
+            }
         }
 
         /// <summary>
@@ -152,7 +172,7 @@ namespace PMisuseAn
             if (lb.SelectedItem == null)
                 return;
 
-            string selectedValue = lb.SelectedItem.ToString();
+            string selectedValue = ((lb.SelectedItem as ListBoxItem)?.Content ?? lb.SelectedItem).ToString();
             string kind = (string)lb.Tag;
             // Cleared so the same item can be picked again; this fires the handler with no item.
             lb.SelectedIndex = -1;
@@ -219,7 +239,9 @@ namespace PMisuseAn
 
         /// <summary>
         /// Saves the visible text of the statement box with the chosen transmission principle.
-        /// The analyser splits the text at IF and then at THEN, so both must be there in order.
+        /// The analyser splits the text at every IF, then at THEN and UNLESS, and every THEN
+        /// part it reads is temporal: one IF, a THEN after it, and a temporal word before any
+        /// UNLESS are needed.
         /// </summary>
         private void add_policy_statement_b_Click(object sender, RoutedEventArgs e)
         {
@@ -239,11 +261,22 @@ namespace PMisuseAn
                 if_then_rc_tb.Document.ContentEnd);
             string statement = if_then_range.Text.Trim();
 
-            int ifIndex = statement.IndexOf("IF");
-            if (ifIndex < 0 || statement.IndexOf("THEN", ifIndex) < 0)
+            string[] afterIF = Regex.Split(statement, "IF");
+            if (afterIF.Length != 2 || Regex.Split(afterIF[1], "THEN").Length < 2)
             {
                 MessageBox.Show(this,
-                    "IF ... THEN ... expected.",
+                    "one IF ... THEN ... expected.",
+                    "Policy definition error",
+                      MessageBoxButton.OK,
+                      MessageBoxImage.Warning,
+                      MessageBoxResult.Cancel);
+                return;
+            }
+            string thenPart = Regex.Split(Regex.Split(afterIF[1], "THEN")[1], "UNLESS")[0];
+            if (!thenPart.Split(' ').Any(w => temporalWords.Contains(w)))
+            {
+                MessageBox.Show(this,
+                    "temporal operator after THEN expected.",
                     "Policy definition error",
                       MessageBoxButton.OK,
                       MessageBoxImage.Warning,
@@ -291,31 +324,7 @@ namespace PMisuseAn
                 sp.Children.Add(cp_n);
                 sp.Children.Add(cp_t);
 
-                ContextMenu cm = new ContextMenu();
-                cm.Height = 64;
-                cm.Width = 136;
-
-                MenuItem del_mi = new MenuItem();
-                del_mi.Header = "Delete";
-                del_mi.Tag = policy;
-                del_mi.AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(del_policy_statement_b_Click));
-                del_mi.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-                del_mi.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right;
-                del_mi.FontSize = 12;
-                del_mi.Foreground = Brushes.DarkGreen;
-
-                BitmapImage btmap = new BitmapImage();
-                btmap.BeginInit();
-                Uri p = new Uri("/PMisuseAn;component/images/DeleteHS.png", UriKind.RelativeOrAbsolute);
-                btmap.UriSource = p;
-                btmap.EndInit();
-                System.Windows.Controls.Image i = new System.Windows.Controls.Image();
-                i.Source = btmap;
-                del_mi.Icon = i;
-
-                cm.Items.Add(del_mi);
-
-                lbi.ContextMenu = cm;
+                lbi.ContextMenu = deleteMenu(policy, del_policy_statement_b_Click);
                 lbi.Content = sp;
                 lbi.Tag = policy;
 
@@ -326,6 +335,34 @@ namespace PMisuseAn
             {
                 ci_.loadPolicyStatements();
             }
+        }
+
+        private ContextMenu deleteMenu(object tag, RoutedEventHandler delete)
+        {
+            ContextMenu cm = new ContextMenu();
+            cm.Height = 64;
+            cm.Width = 136;
+
+            MenuItem del_mi = new MenuItem();
+            del_mi.Header = "Delete";
+            del_mi.Tag = tag;
+            del_mi.AddHandler(MenuItem.ClickEvent, delete);
+            del_mi.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+            del_mi.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right;
+            del_mi.FontSize = 12;
+            del_mi.Foreground = Brushes.DarkGreen;
+
+            BitmapImage btmap = new BitmapImage();
+            btmap.BeginInit();
+            Uri p = new Uri("/PMisuseAn;component/images/DeleteHS.png", UriKind.RelativeOrAbsolute);
+            btmap.UriSource = p;
+            btmap.EndInit();
+            System.Windows.Controls.Image i = new System.Windows.Controls.Image();
+            i.Source = btmap;
+            del_mi.Icon = i;
+
+            cm.Items.Add(del_mi);
+            return cm;
         }
 
         private void del_policy_statement_b_Click(object sender, RoutedEventArgs e)
@@ -341,6 +378,24 @@ namespace PMisuseAn
             Policy policy = (Policy)((MenuItem)sender).Tag;
             MisUseAnObjectsDB.deletePolicyStatement(policy.statement, policy.transmissionPrinciple, MainWindow.clusterName);
             reloadPolicyStatementsTable();
+        }
+
+        private void del_function_b_Click(object sender, RoutedEventArgs e)
+        {
+            MessageBoxResult msg = MessageBox.Show("Confirm delete...",
+                                                           "Delete",
+                                                           MessageBoxButton.YesNo,
+                                                            MessageBoxImage.Question);
+
+            if (msg == MessageBoxResult.No)
+                return;
+
+            ListBoxItem lbi = (ListBoxItem)((MenuItem)sender).Tag;
+            if (lbi.Tag.Equals("policyFunction"))
+                MisUseAnObjectsDB.deletePolicyFunctionDB((string)lbi.Content, MainWindow.clusterName);
+            else
+                MisUseAnObjectsDB.deleteGroupFunctionDB((string)lbi.Content, MainWindow.clusterName);
+            loadTokenLists();
         }
 
         private void new_policy_function_b_Click(object sender, RoutedEventArgs e)
