@@ -475,8 +475,8 @@ namespace PMisuseAn
                     MisUseAnObjectsDB.addStateMisusePointDB(tag, machineName_,MainWindow.clusterName);
                 else if (!sel.IsChecked)
                     MisUseAnObjectsDB.removeStateMisusePointDB(tag, machineName_, MainWindow.clusterName);
-                loadStates();
                 genStateMachineGraph();
+                loadStates();
             }
         }
         private void misuse_point_event_clicked(object sender, RoutedEventArgs e)
@@ -511,8 +511,8 @@ namespace PMisuseAn
                     MisUseAnObjectsDB.addTransitionMisusePointDB(srcState, dstState, dstAction, pastProcess, srcEvent, MainWindow.clusterName);
                 else if (!sel.IsChecked)
                     MisUseAnObjectsDB.removeTransitionMisusePointDB(srcState, dstState, dstAction, pastProcess, srcEvent, MainWindow.clusterName);
-                loadTransitions();
                 genStateMachineGraph();
+                loadTransitions();
             }
         }
         /// <summary>
@@ -532,8 +532,8 @@ namespace PMisuseAn
                     MisUseAnObjectsDB.addStateActionMisusePointDB(action, state, machineName_, MainWindow.clusterName);
                 else if (!sel.IsChecked)
                     MisUseAnObjectsDB.removeStateActionMisusePointDB(action, state, machineName_, MainWindow.clusterName);
-                loadStates();
                 genStateMachineGraph();
+                loadStates();
             }
         }
 		/// <summary>

@@ -256,7 +256,7 @@ namespace PMisuseAn
                     acb.Content = action_.name; acb.Tag = action_;
                     foreach (PMisuseAn.behaviour.model.Action action__ in m_ref_.actions)
                     {
-                        if (action__.actionID == action_.actionID)
+                        if (action__.name == action_.name && action__.stateName == action_.stateName)
                         {
                             acb.IsChecked = true; break;
                         }
@@ -293,7 +293,7 @@ namespace PMisuseAn
                 foreach (State state__ in m_ref_.states)
                 {
 
-                    if (state__.stateID == state_.stateID)
+                    if (state__.name == state_.name)
                     {
                         found = true;
                     }
@@ -551,7 +551,7 @@ namespace PMisuseAn
                 foreach (PMisuseAn.behaviour.model.Transition trans__ in m_ref_.transitions)
                 {
 
-                    if (trans_.transitionID == trans__.transitionID)
+                    if (trans_.transitionName == trans__.transitionName)
                     {
                         found = true;
                     }
