@@ -39,10 +39,9 @@ namespace PMisuseAn
         /// </summary>
         List<string> noOpenSym = new List<string>();
 
-        static readonly string[] openingSymbols = { "¬", "∧", "V", "⊨",
-            "PREVIOUSLY", "EVENTUALLY", "NEXT-TIME", "LAST-TIME", "ALL-TIME", "HENCEFORTH" };
-
         static readonly string[] temporalWords = { "PREVIOUSLY", "EVENTUALLY", "NEXT-TIME", "LAST-TIME", "ALL-TIME", "HENCEFORTH" };
+
+        static readonly string[] openingSymbols = new[] { "¬", "∧", "V", "⊨" }.Concat(temporalWords).ToArray();
 
         public AddPolicyWindow1()
         {
@@ -262,7 +261,8 @@ namespace PMisuseAn
             string statement = if_then_range.Text.Trim();
 
             string[] afterIF = Regex.Split(statement, "IF");
-            if (afterIF.Length != 2 || Regex.Split(afterIF[1], "THEN").Length < 2)
+            string[] afterTHEN = afterIF.Length == 2 ? Regex.Split(afterIF[1], "THEN") : null;
+            if (afterTHEN == null || afterTHEN.Length < 2)
             {
                 MessageBox.Show(this,
                     "one IF ... THEN ... expected.",
@@ -272,7 +272,7 @@ namespace PMisuseAn
                       MessageBoxResult.Cancel);
                 return;
             }
-            string thenPart = Regex.Split(Regex.Split(afterIF[1], "THEN")[1], "UNLESS")[0];
+            string thenPart = Regex.Split(afterTHEN[1], "UNLESS")[0];
             if (!thenPart.Split(' ').Any(w => temporalWords.Contains(w)))
             {
                 MessageBox.Show(this,
