@@ -29,6 +29,8 @@ namespace PMisuseAn
 
         private string attName;
 
+        private HashSet<string> walkedRelations = new HashSet<string>();
+
 
         public List<string> containedimplications;
         public List<string> containedaggregations;
@@ -662,6 +664,7 @@ namespace PMisuseAn
                 Paragraph par5 = new Paragraph();
 
                 Attribute iter = null;
+                walkedRelations.Clear();
 
                 if (source_attribute != null)
                 {
@@ -785,6 +788,7 @@ namespace PMisuseAn
         /// </summary>
         private void X(Attribute iter, Paragraph p4, Paragraph p5)
         {
+            if (!walkedRelations.Add("X|" + iter.name)) return;
 
 
             foreach (Attribute att_ in iter.implied_from)
@@ -893,9 +897,8 @@ namespace PMisuseAn
                     }
 
 
-                    // Recursion has no visited set. It ends only when the relation graph reachable
-                    // from the start has no cycle apart from direct self-links. Example: a → b
-                    // together with b → a keeps recursing without end.
+                    // walkedRelations lets each walker handle a given attribute once per walk, so
+                    // cycles such as a → b together with b → a end.
                     if (att_.implied_from.Count > 0)
                     {
                         iter = att_;
@@ -948,6 +951,7 @@ namespace PMisuseAn
         /// </summary>
         private void XInv(Attribute iter, Paragraph p4, Paragraph p5)
         {
+            if (!walkedRelations.Add("XInv|" + iter.name)) return;
             foreach (Attribute att_ in iter.implied_from_inv)
             {
                 if (!(iter.name.Equals(att_.name)))
@@ -1094,6 +1098,7 @@ namespace PMisuseAn
         /// </summary>
         private void Y(Attribute iter, Paragraph p4, Paragraph p5)
         {
+            if (!walkedRelations.Add("Y|" + iter.name)) return;
 
             foreach (Attribute att_ in iter.symmetry)
             {
@@ -1239,6 +1244,7 @@ namespace PMisuseAn
         /// </summary>
         private void YInv(Attribute iter, Paragraph p4, Paragraph p5)
         {
+            if (!walkedRelations.Add("YInv|" + iter.name)) return;
 
             foreach (Attribute att_ in iter.symmetry_inv)
             {
@@ -1385,6 +1391,7 @@ namespace PMisuseAn
         /// </summary>
         private void Z(Attribute iter, Paragraph p4, Paragraph p5)
         {
+            if (!walkedRelations.Add("Z|" + iter.name)) return;
 
 
             foreach (Attribute att_ in iter.implied_to)
@@ -1532,6 +1539,7 @@ namespace PMisuseAn
         /// </summary>
         private void ZInv(Attribute iter, Paragraph p4, Paragraph p5)
         {
+            if (!walkedRelations.Add("ZInv|" + iter.name)) return;
 
 
             foreach (Attribute att_ in iter.implied_to_inv)
@@ -1680,6 +1688,7 @@ namespace PMisuseAn
         /// </summary>
         private void Zthis(Attribute iter)
         {
+            if (!walkedRelations.Add("Zthis|" + iter.name)) return;
 
 
             foreach (Attribute att in iter.implied_to)
@@ -1710,6 +1719,7 @@ namespace PMisuseAn
                         item4.Tag = str_exp;
                         item4.Content = str_exp;
                         item4.Checked += new RoutedEventHandler(del_impliedTo_Checked);
+                        att_aggregation_listBox.Items.Add(item4);
                     }
 
                     MisUseAnObjectsDB.loadAggregateAttributes(iter, MainWindow.clusterName);
@@ -1783,8 +1793,8 @@ namespace PMisuseAn
                     }
 
 
-                    // Recursion has no visited set here either. A cycle of implications between
-                    // distinct attributes keeps recursing without end.
+                    // Each walker handles a given attribute once per reload (walkedRelations), so
+                    // a cycle of implications between distinct attributes ends.
                     if (att.implied_from.Count > 0)
                     {
                         iter = att;
@@ -1836,6 +1846,7 @@ namespace PMisuseAn
         /// </summary>
         private void ZthisInv(Attribute iter)
         {
+            if (!walkedRelations.Add("ZthisInv|" + iter.name)) return;
 
 
             foreach (Attribute att in iter.implied_to_inv)
@@ -1862,6 +1873,7 @@ namespace PMisuseAn
                         item4.Tag = str_exp;
                         item4.Content = str_exp;
                         item4.Checked += new RoutedEventHandler(del_impliedTo_Checked);
+                        att_aggregation_listBox.Items.Add(item4);
                     }
 
                     MisUseAnObjectsDB.loadAggregateAttributes(iter, MainWindow.clusterName);
@@ -1984,6 +1996,7 @@ namespace PMisuseAn
         /// </summary>
         private void Ythis(Attribute iter)
         {
+            if (!walkedRelations.Add("Ythis|" + iter.name)) return;
 
             foreach (Attribute att in iter.symmetry)
             {
@@ -2009,6 +2022,7 @@ namespace PMisuseAn
                         item4.Tag = str_exp;
                         item4.Content = str_exp;
                         item4.Checked += new RoutedEventHandler(del_symmetry_Checked);
+                        att_aggregation_listBox.Items.Add(item4);
                     }
 
                     MisUseAnObjectsDB.loadAggregateAttributes(iter, MainWindow.clusterName);
@@ -2128,6 +2142,7 @@ namespace PMisuseAn
         /// </summary>
         private void YthisInv(Attribute iter)
         {
+            if (!walkedRelations.Add("YthisInv|" + iter.name)) return;
 
             foreach (Attribute att in iter.symmetry_inv)
             {
@@ -2153,6 +2168,7 @@ namespace PMisuseAn
                         item4.Tag = str_exp;
                         item4.Content = str_exp;
                         item4.Checked += new RoutedEventHandler(del_symmetry_Checked);
+                        att_aggregation_listBox.Items.Add(item4);
                     }
 
                     MisUseAnObjectsDB.loadAggregateAttributes(iter, MainWindow.clusterName);
@@ -2273,6 +2289,7 @@ namespace PMisuseAn
         /// </summary>
         private void Xthis(Attribute iter)
         {
+            if (!walkedRelations.Add("Xthis|" + iter.name)) return;
 
             foreach (Attribute att in iter.implied_from)
             {
@@ -2298,6 +2315,7 @@ namespace PMisuseAn
                         item4.Tag = str_exp;
                         item4.Content = str_exp;
                         item4.Checked += new RoutedEventHandler(del_impliedFrom_Checked);
+                        att_aggregation_listBox.Items.Add(item4);
                     }
 
                     MisUseAnObjectsDB.loadAggregateAttributes(iter, MainWindow.clusterName);
@@ -2418,6 +2436,7 @@ namespace PMisuseAn
         /// </summary>
         private void XthisInv(Attribute iter)
         {
+            if (!walkedRelations.Add("XthisInv|" + iter.name)) return;
 
             foreach (Attribute att in iter.implied_from_inv)
             {
@@ -2443,6 +2462,7 @@ namespace PMisuseAn
                         item4.Tag = str_exp;
                         item4.Content = str_exp;
                         item4.Checked += new RoutedEventHandler(del_impliedFrom_Checked);
+                        att_aggregation_listBox.Items.Add(item4);
                     }
 
                     MisUseAnObjectsDB.loadAggregateAttributes(iter, MainWindow.clusterName);
@@ -3126,6 +3146,7 @@ namespace PMisuseAn
             // attribute would suppress ones that should appear now.
             att_aggregation_listBox.Items.Clear();
             containedimplications = new List<string>();
+            walkedRelations.Clear();
             containedaggregations = new List<string>();
 
             if (iter != null && iter.symmetry.Count > 0)
