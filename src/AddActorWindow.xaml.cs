@@ -114,11 +114,12 @@ namespace PMisuseAn
                     actor_.addRole(roleName);
                 }
             }
-            // An actor with no attributes is not stored, yet the dialog still closes and the
-            // entered data is dropped.
+            // An actor with no attributes is not stored, and the dialog stays open with the
+            // entered data.
             if (actor_.attributes.Count == 0)
             {
                 MessageBox.Show("An actor(agent) should be associated \nwith atleast one attribute.", "Invalid Actor (agent)", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return;
             }
             else
             {
@@ -449,6 +450,14 @@ namespace PMisuseAn
                     // The row is removed and the loop returns at once, so stopping the loop at
                     // count never runs past the shortened list.
                     actor_atts_lb.Items.Remove(this.actor_atts_lb.Items.GetItemAt(i));
+                    if (actor_ != null)
+                    {
+                        Attribute held = actor_.attributes.FirstOrDefault(a => a.name.Equals(att.name));
+                        if (held != null)
+                        {
+                            actor_.attributes.Remove(held);
+                        }
+                    }
                     // Unlike actorDesc_b_Click, this name is trimmed of spaces on both ends before
                     // the store lookup.
                     string actName = actor_name_tb.Text.Trim();
@@ -463,8 +472,7 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// Removes the role from the list, from actor_, and from the store. It requires actor_ to
-        /// be set, which is true only for a dialog opened on an existing actor.
+        /// Removes the role from the list, from actor_ when it is set, and from the store.
         /// </summary>
         void del_act_role_b_Click(object sender, RoutedEventArgs e)
         {
@@ -496,7 +504,10 @@ namespace PMisuseAn
 
                     actor_roles_lb.Items.Remove(this.actor_roles_lb.Items.GetItemAt(i));
 
-                    actor_.removeRole(roleName);
+                    if (actor_ != null)
+                    {
+                        actor_.removeRole(roleName);
+                    }
 
                     string actName = actor_name_tb.Text.Trim();
 
