@@ -552,8 +552,8 @@ namespace PMisuseAn
             {
                 transition_policies_lb.Items.Clear();
                 // ComboBox.Text may still hold the earlier selection while SelectionChanged runs,
-                // so the list can reflect the previous event.
-                string eventName = associated_event_cb.Text;
+                // so the event name is read from the selected item instead.
+                string eventName = (string)associated_event_cb.SelectedItem;
                 util.PolicyStatementAnalyser policyStatementAnalyser = new util.PolicyStatementAnalyser();
                 foreach (Policy policy in policy_statements)
                 {
