@@ -732,10 +732,8 @@ namespace PMisuseAn
                         String id = null;
                         foreach (DictionaryEntry entry in nodeMap)
                         {
-                            // Here the node is matched by substring on its ToString, not by label
-                            // equality, and the first entry that matches in the hash table's order
-                            // is used.
-                            if (entry.Value.ToString().Contains(s.name))
+                            // Here too the node is matched by a label equal to the state name.
+                            if (((Node)entry.Value).LabelText.Equals(s.name))
                             {
                                 id = (String)entry.Key;
                                 break;
@@ -759,7 +757,7 @@ namespace PMisuseAn
                     String id = null;
                     foreach (DictionaryEntry entry in nodeMap)
                     {
-                        if (entry.Value.ToString().Contains(s.name))
+                        if (((Node)entry.Value).LabelText.Equals(s.name))
                         {
                             id = (String)entry.Key;
                             break;
@@ -783,7 +781,7 @@ namespace PMisuseAn
                     String id = null;
                     foreach (DictionaryEntry entry in nodeMap)
                     {
-                        if (entry.Value.ToString().Contains(s.name))
+                        if (((Node)entry.Value).LabelText.Equals(s.name))
                         {
                             id = (String)entry.Key;
                             break;
@@ -808,7 +806,7 @@ namespace PMisuseAn
                 String start_state_id = "";
                 foreach (DictionaryEntry entry in nodeMap)
                 {
-                    if (entry.Value.ToString().Contains(startState))
+                    if (((Node)entry.Value).LabelText.Equals(startState))
                     {
                         start_state_id = (String)entry.Key;
                         break;
