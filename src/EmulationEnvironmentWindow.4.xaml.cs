@@ -37,6 +37,7 @@ namespace PMisuseAn
             if (stateActionName.Equals("new"))
             {
                 isStateActionUpdate = false;
+                allExistingStateActions = null;
                 // The new action is stored right away so that the attribute checkbox handler can
                 // attach ticks to it before Apply is pressed.
                 newAction = new Action();
