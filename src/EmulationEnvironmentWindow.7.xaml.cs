@@ -89,6 +89,7 @@ namespace PMisuseAn
             // The record is stored before the tree node is built. If a later step throws, the
             // database already holds the transition even though the tree does not show it.
             MisUseAnObjectsDB.addStateTransitionDB(newStateTransition, MainWindow.clusterName);
+            allExistingStateTransitions = null;
 
             // The tag joins five fields with commas in a fixed order: name, machine, start, end,
             // event. For example "t1,m1,s0,s1,go". The delete handler splits the tag on commas and
@@ -406,8 +407,9 @@ namespace PMisuseAn
         private bool existingStateTransition(String transitionName)
         {
             bool ret = false;
-            // The list is loaded on the first call and then cached. Only the delete handler
-            // reloads it, so adds and updates made after the first load are not reflected here.
+            // The list is loaded on the first call and then cached. The delete handler reloads it
+            // and the add handler clears it, so updates made after the first load are not
+            // reflected here.
             if (allExistingStateTransitions == null)
             {
                 allExistingStateTransitions = MisUseAnObjectsDB.loadAllStateTransitions(source_agent.assignedMachine.machineName, MainWindow.clusterName);
