@@ -6,11 +6,11 @@ namespace PMisuseAn.behaviour.model
 {
     public class AggregationStatementAnalyser
     {
-        private static List<Attribute> agentAttributes = MisUseAnObjectsDB.loadAgentAttributes(MainWindow.clusterName);
+        private List<Attribute> agentAttributes = MisUseAnObjectsDB.loadAgentAttributes(MainWindow.clusterName);
         //Attributes which are about emulation environment not agents in the emulation
         private List<Attribute> environmentalAttributes = MisUseAnObjectsDB.loadEnvironmentAttributes(MainWindow.clusterName);
         private List<Attribute> regulatoryAttributes = MisUseAnObjectsDB.loadRegulatoryAttributes(MainWindow.clusterName);
-        private bool isFirstAttribute = false;
+        private bool isFirstAttribute = true;
         
         //Conjoined attributes comprising one premise attribute
         private List<Attribute> attributesInStatement_;
@@ -38,10 +38,11 @@ namespace PMisuseAn.behaviour.model
                  if (word != null && !word.Trim().Equals(""))
                  {
                      Attribute attribute = getAttribute(word);
-                     // isFirstAttribute is never set to true, so premiseAttribute stays null and
-                     // every word, recognised or not, goes to conclusionAttributes.
+                     // The first word gives premiseAttribute; every later word, recognised or
+                     // not, goes to conclusionAttributes.
                      if (isFirstAttribute){
                          premiseAttribute_ = attribute;
+                         isFirstAttribute = false;
                      }
                      else{
                          conclusionAttributes_.Add(attribute);
