@@ -515,14 +515,24 @@ namespace PMisuseAn.behaviour.model
 
 
             bool result = false;
-            // Groups are evaluated strictly from left to right, with no precedence. A false group
-            // followed by "∧" stops evaluation with false. A true group followed by "V" stops with
-            // true. Otherwise, the result is simply whatever the later group gives. For example, F
-            // V T gives true, while T ∧ F gives false.
+            bool skipAndChain = false;
+            // Groups are evaluated from left to right. A false group followed by "∧" makes the
+            // rest of its "∧" chain false, and evaluation resumes after the next "V". A true group
+            // followed by "V" stops with true. Otherwise, the result is simply whatever the later
+            // group gives. For example, F V T gives true, while T ∧ F gives false.
             foreach (DictionaryEntry part in cond_cont)
             {
                 ListDictionary cond_subsection = (ListDictionary)part.Key;
                 string andor = (string)part.Value;
+
+                if (skipAndChain)
+                {
+                    if (andor.Equals("V"))
+                    {
+                        skipAndChain = false;
+                    }
+                    continue;
+                }
 
                 bool trueConditionsFound = false;
                 bool falseCondirionFound = false;
@@ -552,7 +562,7 @@ namespace PMisuseAn.behaviour.model
                 {
                     if (!result)
                     {
-                        break;
+                        skipAndChain = true;
                     }
                 }
                 else if (andor.Equals("V"))
