@@ -245,8 +245,8 @@ namespace PMisuseAn.behaviour.model
 
             //set the sending agent
             int agentRandomSeed1 = r_agent_vars.Next(agents.Count);
-            // Throws when agents is empty. At least two agents with different names are also
-            // needed, or the receiver loop below never ends.
+            // Throws when agents is empty. Without two agents of different names, the sender is
+            // also used as the receiver.
             sendAgent = agents[agentRandomSeed1];//select the sender agent
 
             // Both group draws and the message type depend on this seed, so repeated exchanges
@@ -304,11 +304,11 @@ namespace PMisuseAn.behaviour.model
             int agentRandomSeed2 = r_agent_vars.Next(agents.Count);
             // The receiver is redrawn until its name differs from the sender's, so agents are
             // compared by name, not by reference. With one agent, or with all agents sharing one
-            // name, this never exits.
+            // name, the drawn agent is kept as receiver.
             receiveAgent = agents[agentRandomSeed2];
             String agentName2 = receiveAgent.agentName;
             //while sender and receiver are same, keep generating new instance
-            while (agentName2.Equals(sendAgent.agentName))
+            while (agentName2.Equals(sendAgent.agentName) && agents.Any(a => !a.agentName.Equals(sendAgent.agentName)))
             {
                 agentRandomSeed2 = r_agent_vars.Next(agents.Count);
                 receiveAgent = agents[agentRandomSeed2];
