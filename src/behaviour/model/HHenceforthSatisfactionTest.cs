@@ -62,6 +62,10 @@ namespace PMisuseAn.behaviour.model
                     hx = HistorySerialisationEngine.deSerialiseInteractionHistory(interactionSeqNo, EmulationEnvironmentWindow.sourceAgentName);
                     serialNoCount++;
                 }
+                if (hx == null)
+                {
+                    continue;
+                }
                 ListDictionary hax = hx.interactionHistoryItem;
 
                 foreach (DictionaryEntry de in hax)
@@ -467,7 +471,7 @@ namespace PMisuseAn.behaviour.model
                                             variableSerial++;
                                             cnlOpertorPrevious = tokenCtrVal;
                                             //special point: first segregation of all token sequences evaluations in to isolated dictionries
-                                            tokenisedIndexCrntValue.Add(transitionSequence, tokenCtrVal);
+                                            tokenisedIndexCrntValue.Add(tokenisedIndexCrntValue.Contains(transitionSequence) ? copySegment(transitionSequence) : transitionSequence, tokenCtrVal);
                                             transitionSequence = new ListDictionary();
                                         }
                                         else if (token.Equals("or"))
@@ -476,7 +480,7 @@ namespace PMisuseAn.behaviour.model
                                             variableSerial++;
                                             cnlOpertorPrevious = tokenCtrVal;
                                             //special point: first segregation of all token sequences evaluations in to isolated dictionries
-                                            tokenisedIndexCrntValue.Add(transitionSequence, tokenCtrVal);
+                                            tokenisedIndexCrntValue.Add(tokenisedIndexCrntValue.Contains(transitionSequence) ? copySegment(transitionSequence) : transitionSequence, tokenCtrVal);
                                             transitionSequence = new ListDictionary();
                                         }
                                         else if (token.Equals("sender"))
@@ -647,6 +651,16 @@ namespace PMisuseAn.behaviour.model
                 }
             }
             return transitionSatisfy;
+        }
+
+        private static ListDictionary copySegment(ListDictionary source)
+        {
+            ListDictionary ls = new ListDictionary();
+            foreach (DictionaryEntry dictionaryEntry in source)
+            {
+                ls.Add(dictionaryEntry.Key, dictionaryEntry.Value);
+            }
+            return ls;
         }
     }
 }
