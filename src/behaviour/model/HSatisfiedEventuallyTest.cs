@@ -622,11 +622,10 @@ namespace PMisuseAn.behaviour.model
 
                             if (combinedPropositionsInvestigated.Contains(propositionsInvestigated))
                             {
-                                // ListDictionary compares keys by reference here. The list is not
-                                // replaced after being stored, so a second matching interaction
-                                // appends to the same object already used as a key. Adding that
-                                // reference again would throw on a duplicate key, so a copy with
-                                // the same entries is stored instead.
+                                // ListDictionary compares keys by reference here. A new list is
+                                // started after each store, so a stored key is not normally reached
+                                // again. Adding such a reference again would throw on a duplicate
+                                // key, so a copy with the same entries is stored instead.
                                 ListDictionary newListDictionary = new ListDictionary();
                                 foreach (DictionaryEntry de in propositionsInvestigated)
                                 {
@@ -640,6 +639,7 @@ namespace PMisuseAn.behaviour.model
                             {
                                 combinedPropositionsInvestigated.Add(propositionsInvestigated, "NOJOIN");
                             }
+                            propositionsInvestigated = new ListDictionary();
 
 
                         }
@@ -689,12 +689,11 @@ namespace PMisuseAn.behaviour.model
                             break;
                         }
                     }
-                    // Only a false outcome clears the groups. A true one keeps them and skips the
-                    // entry's remaining items. Groups from later entries are appended and the
-                    // whole list is evaluated again from its first group.
+                    // A true outcome ends the scan with true. A false one clears the groups
+                    // before the next entry.
                     if (globalBool == true)
                     {
-                        break;
+                        return true;
                     }
                     else if (globalBool == false)
                     {
