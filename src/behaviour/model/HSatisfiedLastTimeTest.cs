@@ -59,13 +59,16 @@ namespace PMisuseAn.behaviour.model
 
                 HistoryItem hiAtI = PMisuseAn.io.HistorySerialisationEngine.deSerialiseInteractionHistory(intIndex, EmulationEnvironmentWindow.sourceAgentName);
 
-                // At most five reads in all. The item must be readable by then, because the next
-                // line dereferences it.
+                // At most five reads in all. An item still unreadable by then is skipped.
                 int loop = 0;
                 while(hiAtI==null && loop<4)
                 {
                     hiAtI = PMisuseAn.io.HistorySerialisationEngine.deSerialiseInteractionHistory(intIndex, EmulationEnvironmentWindow.sourceAgentName);
                     loop++;
+                }
+                if (hiAtI == null)
+                {
+                    continue;
                 }
                 ListDictionary hisAtI = hiAtI.interactionHistoryItem;
 
@@ -138,8 +141,7 @@ namespace PMisuseAn.behaviour.model
                             foreach (System.Collections.DictionaryEntry de in tokenisedContent)
                             {
                                 // Each token is an int key with a dictionary from token kind to
-                                // token text. The int key becomes the result key only for an
-                                // unmatched functionalAttribute and for closingBracket.
+                                // token text. The int key is not used as a result key.
                                 int intKey = (int)de.Key;
                                 Dictionary<string, string> dTokenEntry = (Dictionary<string, string>)de.Value;
                                 //get each entry
@@ -187,10 +189,9 @@ namespace PMisuseAn.behaviour.model
 
                                         if (!avail)
                                         {
-                                            // Keyed by the token's own number, and the counter
-                                            // does not advance. This key must not coincide with
-                                            // one the counter uses in the same group.
-                                            tempHSatisfied.Add(intKey, false);
+                                            // Keyed by the running counter, like other entries.
+                                            tempHSatisfied.Add(interactionPatternHNo, false);
+                                            interactionPatternHNo++;
                                         }
 
                                     }
@@ -584,10 +585,9 @@ namespace PMisuseAn.behaviour.model
                                         {
                                             functionCompleted = false;
                                         }
-                                        // Keyed by the token number without advancing the counter,
-                                        // under the same key-collision rule as an unmatched
-                                        // functionalAttribute.
-                                        tempHSatisfied.Add(intKey, true);
+                                        // Keyed by the running counter, like other entries.
+                                        tempHSatisfied.Add(interactionPatternHNo, true);
+                                        interactionPatternHNo++;
                                     }
                                     else if (nameKey.Equals("closingsquarebracket"))
                                     {
