@@ -28,9 +28,8 @@ namespace PMisuseAn.behaviour.model
 
             string strTemporalConstraint = "";
 
-            // Token keys start after the number of stored interactions, so a run of tokens gets
-            // keys that do not collide with the small attribute indices used by the
-            // functionalAttribute and closingBracket branches.
+            // Token keys start after the number of stored interactions and advance with every
+            // token added, so each key in a group is distinct.
             int intToken = HistorySerialisationEngine.totalInteractions();
             int intCounter = 0;
 
@@ -159,11 +158,10 @@ namespace PMisuseAn.behaviour.model
                                                 }
                                             }
 
-                                            // A miss is keyed by the attribute index i, not
-                                            // intToken, and intToken is not advanced; a duplicate
-                                            // key here makes ListDictionary.Add throw.
+                                            // A miss is recorded as a false token under the next
+                                            // token key.
                                             if (!boolMatchedAtt) //to make sure our ld_token ordering is right
-                                                ld_token.Add(i, false); //perform this check because of the numerical structure of the attribute list
+                                                ld_token.Add(intToken++, false); //perform this check because of the numerical structure of the attribute list
                                         }
                                         else if (key.Equals("temporalconstraint"))
                                         {
@@ -535,10 +533,9 @@ namespace PMisuseAn.behaviour.model
                                             else if (boolGroupFunc)
                                                 boolGroupFunc = false;
 
-                                            // Keyed by the attribute index without advancing
-                                            // intToken, so repeated indices can collide with
-                                            // earlier keys.
-                                            ld_token.Add(i, true);
+                                            // Keyed by the next token key.
+                                            ld_token.Add(intToken, true);
+                                            intToken++;
                                         }
                                         else if (key.Equals("closingsquarebracket"))
                                         {
@@ -570,6 +567,7 @@ namespace PMisuseAn.behaviour.model
                                 {
                                     ld_satisfied.Add(ld_token, "NOJOIN");
                                 }
+                                ld_token = new ListDictionary();
                             }
 
                             // With LAST-TIME only the first sender/receiver pair of the entry is
