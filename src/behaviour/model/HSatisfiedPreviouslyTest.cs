@@ -59,6 +59,10 @@ namespace PMisuseAn.behaviour.model
 					histItem = HistorySerialisationEngine.deSerialiseInteractionHistory(objHistInteractionSequence, EmulationEnvironmentWindow.sourceAgentName);
 					holdStart++;
 				}
+				if (histItem == null)
+				{
+					continue;
+				}
 
 
                 // Each entry maps a list of attribute objects to the interactions that carried
@@ -621,11 +625,9 @@ namespace PMisuseAn.behaviour.model
 
                             if (combinedPropositionsInvestigated.Contains(propositionsInvestigated))
                             {
-                                // ListDictionary compares keys by reference here. The list is not
-                                // replaced after being stored, so a second matching interaction
-                                // appends to the same object already used as a key. Adding that
-                                // reference again would throw on a duplicate key, so a copy with
-                                // the same entries is stored instead.
+                                // ListDictionary compares keys by reference here. Adding a
+                                // reference that is already stored would throw on a duplicate
+                                // key, so a copy with the same entries is stored instead.
                                 ListDictionary newListDictionary = new ListDictionary();
                                 foreach (DictionaryEntry de in propositionsInvestigated)
                                 {
@@ -639,6 +641,7 @@ namespace PMisuseAn.behaviour.model
                             {
                                 combinedPropositionsInvestigated.Add(propositionsInvestigated, "NOJOIN");
                             }
+                            propositionsInvestigated = new ListDictionary();
                         }
                     }
 
