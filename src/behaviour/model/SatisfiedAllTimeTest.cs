@@ -52,6 +52,12 @@ namespace PMisuseAn.behaviour.model
                     iterator++;
                 }
 
+                // An entry that still cannot be read after all attempts is skipped.
+                if (item == null)
+                {
+                    continue;
+                }
+
                 // Each history item maps interaction content (the key) to the sender/receiver
                 // pairs with their state history (the value).
                 ListDictionary interactionHistory = item.interactionHistoryItem;
