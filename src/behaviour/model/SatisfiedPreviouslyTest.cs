@@ -555,14 +555,15 @@ namespace PMisuseAn.behaviour.model
                             }
                         }
                     }
-                    // A success ends the search over history; otherwise the groups are cleared so
-                    // the next interaction starts fresh, though containingParentheses keeps any
-                    // entries from before.
+                    // A success ends the search over history; otherwise the groups and the
+                    // current group's entries are cleared so the next interaction starts fresh.
                     if (success == true)
                         break;
                     else
-                    { CNFListDictionary = new ListDictionary(); }
+                    { CNFListDictionary = new ListDictionary(); containingParentheses = new ListDictionary(); }
                 }
+                if (success == true)
+                    break;
             }
             return success;
         }
