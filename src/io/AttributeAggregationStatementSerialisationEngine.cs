@@ -135,7 +135,7 @@ namespace PMisuseAn.io
 
             }
 
-            if (count > 100)
+            if (!deSerialised)
                 throw new Exception("Unable to deserialise file!");
 
             return aggStatDB;
