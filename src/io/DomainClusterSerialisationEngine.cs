@@ -101,7 +101,7 @@ namespace PMisuseAn.io
                     }
                 }
             }
-            if (loopBreak > 100)
+            if (notDone)
                 throw new Exception("Unable to deserialise file!");
             return dcDB;
         }
