@@ -116,7 +116,7 @@ namespace PMisuseAn.io
                     }
                 }
             }
-            if(count >100)
+            if(!end)
                 throw new Exception("Unable to deserialise file!");
             return domainDB;
         }
