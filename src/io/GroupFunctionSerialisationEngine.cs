@@ -78,9 +78,9 @@ namespace PMisuseAn.io {
             }
            
  
-            // The loop stops at 100 attempts, so this condition is never true; on failure the
-            // method returns null instead of throwing.
-            if (max_attempts > 100) { throw new Exception("Unable to deserialise file!");  }
+            // The loop stops at 100 attempts; if the file was still not read, the method throws
+            // instead of returning null.
+            if (!is_read) { throw new Exception("Unable to deserialise file!");  }
 
             return groupFunctionDB;
         }
