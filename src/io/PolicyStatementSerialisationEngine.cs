@@ -131,7 +131,7 @@ namespace PMisuseAn.io
                 }
             }
 
-            if (iterations > 100)
+            if (!tryAccess)
                 throw new Exception("Unable to deserialise file!");
 
             return policyStatDB;
@@ -141,7 +141,7 @@ namespace PMisuseAn.io
 
         public static void deletePolicyStatementDB(string policyName, string clusterName)
         {
-            string clusterPath = Path.Combine(activeDir, _clusterName);
+            string clusterPath = Path.Combine(activeDir, clusterName);
 
             if (Directory.Exists(clusterPath))
             {
