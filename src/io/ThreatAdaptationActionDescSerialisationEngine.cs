@@ -99,8 +99,8 @@ namespace PMisuseAn.io
             ThreatAdaptationActionDescDB taaDB = null;
             Boolean stop = false;
             int count = 0;
-            // Once all attempts fail, the loop ends with count at exactly 100, so the check after
-            // it never throws and null is returned instead.
+            // Once all attempts fail, the loop ends with count at exactly 100 and stop still false,
+            // so the check after it throws.
             while (!stop && count < 100)
             {
                 Stream stream = null;
@@ -125,7 +125,7 @@ namespace PMisuseAn.io
                     }
                 }
             }
-            if (count > 100)
+            if (!stop)
                 throw new Exception("Unable to deserialise file!");
             return taaDB;
         }
