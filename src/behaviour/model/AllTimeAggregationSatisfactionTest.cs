@@ -429,6 +429,10 @@ namespace PMisuseAn.behaviour.model
                 // Each history item is loaded for the current source agent of the emulation
                 // window.
                 HistoryItem hist = HistorySerialisationEngine.deSerialiseInteractionHistory(i, EmulationEnvironmentWindow.sourceAgentName);
+                if (hist == null)
+                {
+                    continue;
+                }
                 ListDictionary histItem = hist.interactionHistoryItem;
                 //in an interactionHistoryItem
                 foreach (DictionaryEntry histItemDictionaryEntry in histItem)

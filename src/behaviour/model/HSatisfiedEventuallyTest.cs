@@ -64,6 +64,10 @@ namespace PMisuseAn.behaviour.model
                 // Each entry maps a list of attribute objects to the interactions that carried
                 // them. An interaction is keyed by a sender-to-receiver map and holds a
                 // subject-to-state-or-transition map.
+                if (histItem == null)
+                {
+                    continue;
+                }
                 ListDictionary historyItemRetrieved = histItem.interactionHistoryItem;
 
                 foreach (DictionaryEntry listDictionary in historyItemRetrieved)

@@ -44,14 +44,18 @@ namespace PMisuseAn.behaviour.model
                 {
                     HistoryItem hItem = HistorySerialisationEngine.deSerialiseInteractionHistory(intKey, EmulationEnvironmentWindow.sourceAgentName);
                     int intCount = 0;
-                    // Up to four more reads are tried if deserialisation returns null; if all
-                    // fail, hItem stays null and the next line throws.
+                    // Up to four more reads are tried if deserialisation returns null; an entry
+                    // still unreadable is skipped.
                     while (hItem == null && intCount < 4) //make sure there's no null values returned
                     {
                         hItem = HistorySerialisationEngine.deSerialiseInteractionHistory(intKey, EmulationEnvironmentWindow.sourceAgentName);
                         intCount++;
                     }
 
+                    if (hItem == null)
+                    {
+                        continue;
+                    }
                     ListDictionary ld_Hist = hItem.interactionHistoryItem;
                     // Each history entry is keyed by the access list of attributes and group
                     // functions, with sender/receiver pairs mapped to the state or transition

@@ -386,6 +386,10 @@ namespace PMisuseAn.behaviour.model
                 // Every stacked interaction is deserialised through the source agent selected in
                 // the emulation window.
                 HistoryItem item = HistorySerialisationEngine.deSerialiseInteractionHistory(interactionId, EmulationEnvironmentWindow.sourceAgentName);
+                if (item == null)
+                {
+                    continue;
+                }
                 ListDictionary history = item.interactionHistoryItem;
                 foreach (DictionaryEntry interactionEntry in history)
                 {

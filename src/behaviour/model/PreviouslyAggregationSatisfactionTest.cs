@@ -418,6 +418,10 @@ namespace PMisuseAn.behaviour.model
             foreach (int i in stackedInteractionList)
             {
                 HistoryItem interactionHistoryItem = HistorySerialisationEngine.deSerialiseInteractionHistory(i, EmulationEnvironmentWindow.sourceAgentName);
+                if (interactionHistoryItem == null)
+                {
+                    continue;
+                }
                 ListDictionary interactionHistoryList = interactionHistoryItem.interactionHistoryItem;
                 foreach (DictionaryEntry histEntry in interactionHistoryList)
                 {

@@ -42,12 +42,16 @@ namespace PMisuseAn.behaviour.model
                 HistoryItem hi = HistorySerialisationEngine.deSerialiseInteractionHistory(stackEntry, EmulationEnvironmentWindow.sourceAgentName);
 
                 int loop = 0;
-                // Reads the entry up to four more times, five attempts in all. If every attempt
-                // returns null, the next line throws.
+                // Reads the entry up to four more times, five attempts in all. An entry still
+                // unreadable is skipped.
                 while (hi == null && loop < 4)
                 {
                     hi = HistorySerialisationEngine.deSerialiseInteractionHistory(stackEntry, EmulationEnvironmentWindow.sourceAgentName);
                     loop++;
+                }
+                if (hi == null)
+                {
+                    continue;
                 }
                 ListDictionary savedData = hi.interactionHistoryItem;
 

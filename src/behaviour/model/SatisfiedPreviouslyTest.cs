@@ -37,14 +37,17 @@ namespace PMisuseAn.behaviour.model
                 HistoryItem linkedlsOfInteraction = HistorySerialisationEngine.deSerialiseInteractionHistory(number, EmulationEnvironmentWindow.sourceAgentName);
 
                 int triedCount = 0;
-                // The first read plus up to four retries; if every read returns null, the next
-                // line throws on the null record.
+                // The first read plus up to four retries; an entry still unreadable is skipped.
                 while (linkedlsOfInteraction == null && triedCount < 4)
                 {
                     linkedlsOfInteraction = HistorySerialisationEngine.deSerialiseInteractionHistory(number, EmulationEnvironmentWindow.sourceAgentName);
                     triedCount++;
                 }
 
+                if (linkedlsOfInteraction == null)
+                {
+                    continue;
+                }
                 ListDictionary listDictionary = linkedlsOfInteraction.interactionHistoryItem; //list of the list of linked lists
                 foreach (DictionaryEntry de in listDictionary)
                 {
