@@ -983,11 +983,17 @@ namespace PMisuseAn.behaviour.model
                                 }
                                 historyIndexWithoutResults = new ListDictionary();
                                 //processing Join here                                       
+                                bool skipAndChain = false;
                                 foreach (DictionaryEntry tokenisedContentWithCaptureResultsStore in tokenisedContentWithCaptureResults)
                                 {
                                     //a/(b:=d)/b:=c, we process this sequence
                                     ListDictionary indexedAndResult = (ListDictionary)tokenisedContentWithCaptureResultsStore.Key;
                                     String joinCondition = (String)tokenisedContentWithCaptureResultsStore.Value;
+                                    if (skipAndChain)
+                                    {
+                                        skipAndChain = joinCondition.Equals("∧");
+                                        continue;
+                                    }
                                     // Despite its name, this flag means at least one entry in the
                                     // segment was false. An empty segment therefore counts as
                                     // satisfied.
@@ -1008,16 +1014,15 @@ namespace PMisuseAn.behaviour.model
                                     {
                                         policyAttributeResult = false;
                                     }
-                                    // Under "∧" a false segment stops the scan, and under "V" a
-                                    // true one does. The result of the segment that stopped the
-                                    // scan, or else of the last segment, becomes the result for
-                                    // this mapping.
+                                    // Under "∧" a false segment skips the rest of its "∧" chain,
+                                    // and under "V" a true one stops the scan. The result of the
+                                    // segment that stopped the scan, or else of the last segment
+                                    // evaluated, becomes the result for this mapping.
                                     if (joinCondition.Equals("∧"))
                                     {
                                         if (!policyAttributeResult)
                                         {
-                                            //short circuit
-                                            break;
+                                            skipAndChain = true;
                                         }
                                     }
                                     else if (joinCondition.Equals("V"))

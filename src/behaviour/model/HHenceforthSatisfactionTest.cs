@@ -609,10 +609,16 @@ namespace PMisuseAn.behaviour.model
 
             // Folds segments in insertion order. A segment is true only if none of its entries is
             // false, so an empty segment is true.
+            bool skipAndChain = false;
             foreach (DictionaryEntry ent in tokenisedIndexCrntValue)
             {
                 ListDictionary lsDictTests = (ListDictionary)ent.Key;
                 string joinOper = (string)ent.Value;
+                if (skipAndChain)
+                {
+                    skipAndChain = joinOper.Equals("∧");
+                    continue;
+                }
 
                 bool combinedJoinStatus = false;
 
@@ -630,12 +636,12 @@ namespace PMisuseAn.behaviour.model
                 {
                     transitionSatisfy = false;
                 }
-                // "∧" stops at the first false segment and "V" at the first true one. NOJOIN and
-                // any other operator value move on. The result is the last segment evaluated, and
+                // A false segment before "∧" skips the rest of its "∧" chain, and "V" stops at the
+                // first true one. NOJOIN and any other operator value move on. The result is the last segment evaluated, and
                 // false when there were no segments.
                 if (joinOper.Equals("∧") && transitionSatisfy == false)
                 {
-                    break;
+                    skipAndChain = true;
                 }
                 else if (joinOper.Equals("∧") && transitionSatisfy == true)
                 {

@@ -644,10 +644,16 @@ namespace PMisuseAn.behaviour.model
             bool result = false;
             // Groups are visited in insertion order, which follows the order of the connectives in
             // the rule.
+            bool skipAndChain = false;
             foreach (System.Collections.DictionaryEntry res in overallResults)
             {
                 ListDictionary specieList = (ListDictionary)res.Key;
                 String specieType = (String)res.Value;
+                if (skipAndChain)
+                {
+                    skipAndChain = specieType.Equals("∧");
+                    continue;
+                }
                 bool specieResult = false;
                 foreach (System.Collections.DictionaryEntry specie in specieList)
                 {
@@ -667,14 +673,14 @@ namespace PMisuseAn.behaviour.model
                     result = false;
                 }
 
-                //there is an AND in the species, then if we have a false we should immediately break
+                //there is an AND in the species, then a false skips the rest of its AND chain
                 if (specieType.Equals("∧") && !result)
                 {
                     // result is overwritten by each group, so it ends as the value of the group
                     // where the fold stops, or of the last group. For example, [A true, ∧] then [B
                     // false, NOJOIN] gives false; [A false, V] then [B true, NOJOIN] gives true;
-                    // [A false, ∧] stops at once with false.
-                    break;
+                    // [A false, ∧], [B true, V] then [C true, NOJOIN] gives true.
+                    skipAndChain = true;
                 }
                 //there is an AND in the species and we have a true, so we continue
                 else if (specieType.Equals("∧") && result)

@@ -584,12 +584,18 @@ namespace PMisuseAn.behaviour.model
             }
 
             Boolean satisfied = false;
-            // Groups are folded left to right: a false group before "∧" or a true group before "V"
-            // stops early, otherwise the last group decides.
+            // Groups are folded left to right: a false group before "∧" skips the rest of its "∧"
+            // chain, a true group before "V" stops early, otherwise the last group decides.
+            bool skipAndChain = false;
             foreach (DictionaryEntry de in ld_satisfied)
             {
                 ListDictionary ld = (ListDictionary)de.Key;
                 string valueop = (string)de.Value;
+                if (skipAndChain)
+                {
+                    skipAndChain = valueop.Equals("∧");
+                    continue;
+                }
                 bool boolConst = false;
                 foreach (DictionaryEntry de2 in ld)
                 {
@@ -607,7 +613,7 @@ namespace PMisuseAn.behaviour.model
 
 
                 if (valueop.Equals("∧") && !satisfied)
-                    break;
+                    skipAndChain = true;
                 else if (valueop.Equals("∧") && satisfied)
                     continue;
                 else if (valueop.Equals("V") && satisfied)

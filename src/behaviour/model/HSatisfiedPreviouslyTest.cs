@@ -648,10 +648,16 @@ namespace PMisuseAn.behaviour.model
                     // Groups are evaluated left to right in insertion order, with no precedence
                     // between joins. A group is true only when none of its entries is false. An
                     // empty group, as from empty tokenised content, counts as true.
+                    bool skipAndChain = false;
                     foreach (DictionaryEntry de in combinedPropositionsInvestigated)
                     {
                         ListDictionary lD = (ListDictionary)de.Key;
                         String isThisAndOr = (String)de.Value;
+                        if (skipAndChain)
+                        {
+                            skipAndChain = isThisAndOr.Equals("∧");
+                            continue;
+                        }
 
                         // Set when the group holds at least one false entry.
                         bool localBool = false;
@@ -676,12 +682,12 @@ namespace PMisuseAn.behaviour.model
                             globalBool = true;
                         }
 
-                        // With groups "A ∧", "B V", "C": A false stops at false without looking at
+                        // With groups "A ∧", "B V", "C": A false skips B and leaves the result to
                         // C. A true and B false leave the result to C. Any other join text never
                         // stops the scan.
                         if (isThisAndOr.Equals("∧") && globalBool == false)
                         {
-                            break;
+                            skipAndChain = true;
                         }
                         else if (isThisAndOr.Equals("V") && globalBool == true)
                         {

@@ -926,10 +926,16 @@ namespace PMisuseAn.behaviour.model
                             }
                             currentEval1 = new ListDictionary();
                             bool logicallyConjoinValue = false;
+                            bool skipAndChain = false;
                             foreach (DictionaryEntry item2 in data1)
                             {
                                 ListDictionary subDictionary = (ListDictionary)item2.Key;
                                 string subValue = (string)item2.Value;
+                                if (skipAndChain)
+                                {
+                                    skipAndChain = subValue.Equals("∧");
+                                    continue;
+                                }
                                 // Despite the name, fullyTrue is set when any entry is false. A
                                 // clause counts as true only when every entry in it is true.
                                 bool fullyTrue = false;
@@ -949,14 +955,14 @@ namespace PMisuseAn.behaviour.model
                                 {
                                     logicallyConjoinValue = false;
                                 }
-                                // A false clause stops the walk under "∧", and a true clause stops
-                                // it under "V". Otherwise the walk continues, so the result is the
+                                // A false clause skips the rest of its "∧" chain, and a true clause
+                                // stops the walk under "V". Otherwise the walk continues, so the result is the
                                 // value of the last clause examined. "NOJOIN" clauses never stop
                                 // the walk.
                                 if (subValue.Equals("∧"))
                                 {
                                     if (!logicallyConjoinValue)
-                                        break;
+                                        skipAndChain = true;
                                 }
                                 else if (subValue.Equals("∧") && logicallyConjoinValue)
                                 {

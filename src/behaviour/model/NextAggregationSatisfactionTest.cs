@@ -983,12 +983,18 @@ namespace PMisuseAn.behaviour.model
                             statusNOJOINS.Add(scopeEval, "NOJOIN");
                         }
                         // Groups are folded left to right. A group is true only if none of its
-                        // entries is false. An "∧" join stops at the first false group, and a "V"
-                        // join stops at the first true one.
+                        // entries is false. A false group before "∧" skips the rest of its "∧"
+                        // chain, and a "V" join stops at the first true one.
+                        bool skipAndChain = false;
                         foreach (DictionaryEntry entryJoinSeqOfEntries in statusNOJOINS)
                         {
                             ListDictionary scopedSets = (ListDictionary)entryJoinSeqOfEntries.Key;
                             string lastJoinIdentify = (string)entryJoinSeqOfEntries.Value;
+                            if (skipAndChain)
+                            {
+                                skipAndChain = lastJoinIdentify.Equals("∧");
+                                continue;
+                            }
                             bool scopedHasFalse = false;
                             foreach (DictionaryEntry entryVal in scopedSets)
                             {
@@ -1012,7 +1018,7 @@ namespace PMisuseAn.behaviour.model
                             // values, unlike the word categories used elsewhere.
                             if ((lastJoinIdentify.Equals("∧")) && (!isSatisfied))
                             {
-                                break;
+                                skipAndChain = true;
                             }
                             else if ((lastJoinIdentify.Equals("V")) && (isSatisfied))
                             {

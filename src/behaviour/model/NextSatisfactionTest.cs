@@ -502,16 +502,22 @@ namespace PMisuseAn.behaviour.model
                 listDs.Add(contextInstances, "NOJOIN");
 
 
-            // Groups are evaluated left to right with no precedence, and the result is whether the
-            // group where evaluation stops is fulfilled. With groups A(∧) B(V) C: A false gives
-            // false; A true and B true gives true; A true and B false gives C's result.
+            // Groups are evaluated left to right, "∧" binding before "V", and the result is whether
+            // the group where evaluation stops is fulfilled. With groups A(∧) B(V) C: A false gives
+            // C's result; A true and B true gives true; A true and B false gives C's result.
             bool singleContextFulfilled = false;
 
+            bool skipAndChain = false;
             foreach (DictionaryEntry de in listDs)
             {
 
                 ListDictionary ldebug = (ListDictionary)de.Key;
                 string operatr = (string)de.Value;
+                if (skipAndChain)
+                {
+                    skipAndChain = operatr.Equals("∧");
+                    continue;
+                }
 
                 // isSat becomes true once any entry in the group is false, so a group is fulfilled
                 // only when all its entries are true.
@@ -529,11 +535,11 @@ namespace PMisuseAn.behaviour.model
                 else
                     singleContextFulfilled = false;
 
-                // A failing "∧" group ends with false and a fulfilled "V" group ends with true.
-                // Otherwise the next group decides.
+                // A failing "∧" group skips the rest of its "∧" chain and a fulfilled "V" group
+                // ends with true. Otherwise the next group decides.
                 if (operatr.Equals("∧") && !singleContextFulfilled)
                 {
-                    break;
+                    skipAndChain = true;
                 }
                 else if (operatr.Equals("V") && singleContextFulfilled)
                 {

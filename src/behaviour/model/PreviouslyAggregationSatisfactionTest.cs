@@ -959,10 +959,16 @@ namespace PMisuseAn.behaviour.model
                         // Folds the clauses in order. A clause is true only if none of its tokens
                         // is false. Each clause overwrites val, so without a short-circuit the
                         // last clause decides.
+                        bool skipAndChain = false;
                         foreach (DictionaryEntry perEntry in permutationClauses)
                         {
                             ListDictionary k = (ListDictionary)perEntry.Key;
                             string joinOperator = (string)perEntry.Value;
+                            if (skipAndChain)
+                            {
+                                skipAndChain = joinOperator.Equals("∧");
+                                continue;
+                            }
 
                             Boolean containsFalse = false;
 
@@ -987,7 +993,7 @@ namespace PMisuseAn.behaviour.model
 
                             if (joinOperator.Equals("∧") && !val)
                             {
-                                break;
+                                skipAndChain = true;
                             }
                             if (joinOperator.Equals("V") && val)
                             {

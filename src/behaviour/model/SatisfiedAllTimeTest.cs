@@ -604,11 +604,17 @@ namespace PMisuseAn.behaviour.model
             /*LOOK AT THE JOINED SPEC AND SEE IF  ALL ARE TRUE FROM 
             THE RELATED HISTORY ENTRIES*/
             /**************************************************************/
+            bool skipAndChain = false;
             foreach (DictionaryEntry kvpTwo in interactionInstanceHolder)
             {                
                 // A group holds if every entry is true. A group with no entries counts as true.
                 ListDictionary interactionInstance = (ListDictionary)kvpTwo.Key;
                 String andOrOrKey = (String)kvpTwo.Value;
+                if (skipAndChain)
+                {
+                    skipAndChain = andOrOrKey.Equals("∧");
+                    continue;
+                }
                 Boolean failed = false;
 
                 foreach (DictionaryEntry kvpTwoEntry in interactionInstance)
@@ -631,12 +637,12 @@ namespace PMisuseAn.behaviour.model
                     tmpStatisfyAllTime = false;
                 }
 
-                // A false group joined by "∧" ends evaluation with false. A true group joined by
-                // "V" ends it with true. Any other group, including "NOJOIN", lets evaluation
+                // A false group joined by "∧" skips the rest of its "∧" chain. A true group joined
+                // by "V" ends evaluation with true. Any other group, including "NOJOIN", lets evaluation
                 // continue to the next group.
                 if (andOrOrKey.Equals("∧") && !tmpStatisfyAllTime)
                 {
-                    break;
+                    skipAndChain = true;
                 }
                 else if (andOrOrKey.Equals("∧") && tmpStatisfyAllTime)
                 {

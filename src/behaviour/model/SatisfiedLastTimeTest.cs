@@ -691,10 +691,16 @@ namespace PMisuseAn.behaviour.model
             // Groups are read in insertion order. Each group's operator is the one that followed
             // it in the token stream. The result is that of the group where evaluation stopped, or
             // of the last group when nothing stops it. An empty test yields false.
+            bool skipAndChain = false;
             foreach (DictionaryEntry entry in test)
             {
                 ListDictionary tests = (ListDictionary)entry.Key;
                 String logicOperator = (String)entry.Value;
+                if (skipAndChain)
+                {
+                    skipAndChain = logicOperator.Equals("∧");
+                    continue;
+                }
 
                 bool questionFound = false;
                 foreach (DictionaryEntry questionEntry in tests)
@@ -716,13 +722,13 @@ namespace PMisuseAn.behaviour.model
                 else
                     testResult = false;
 
-                // A false group followed by ∧ ends evaluation with false, and a true group
-                // followed by V ends it with true. Any other operator, including NOJOIN, lets the
+                // A false group followed by ∧ skips the rest of its ∧ chain, and a true group
+                // followed by V ends evaluation with true. Any other operator, including NOJOIN, lets the
                 // next group decide. For example, [true] V then [false] NOJOIN returns true, while
                 // [false] V then [true] NOJOIN returns true from the last group.
                 if (logicOperator.Equals("∧") && !testResult)
                 {
-                    break;
+                    skipAndChain = true;
 
                 }
                 else if ((logicOperator.Equals("∧") && testResult))

@@ -514,10 +514,16 @@ namespace PMisuseAn.behaviour.model
                     }
                     // Groups are evaluated in the order they were added; each group's operator
                     // decides whether to continue with the next group.
+                    bool skipAndChain = false;
                     foreach (DictionaryEntry d in CNFListDictionary)
                     {
                         ListDictionary containingParentheses1 = (ListDictionary)d.Key;
                         String parenthesised = (String)d.Value;
+                        if (skipAndChain)
+                        {
+                            skipAndChain = parenthesised.Equals("∧");
+                            continue;
+                        }
 
                         // Despite the name, this flag becomes true when any entry in the group is
                         // false, so a group succeeds only when every entry is true; an empty group
@@ -541,13 +547,13 @@ namespace PMisuseAn.behaviour.model
                             success = false;
                         }
 
-                        // A failing group joined by ∧ stops the chain, and a succeeding group
-                        // joined by V stops it with success.
+                        // A failing group joined by ∧ skips the rest of its ∧ chain, and a
+                        // succeeding group joined by V stops the scan with success.
                         if (parenthesised.Equals("∧"))
                         {
                             if (!success)
                             {
-                                break;
+                                skipAndChain = true;
                             }
                         }
                         else if (parenthesised.Equals("V"))
