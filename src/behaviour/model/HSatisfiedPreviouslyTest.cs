@@ -694,12 +694,11 @@ namespace PMisuseAn.behaviour.model
                             break;
                         }
                     }
-                    // Only a false outcome clears the groups. A true one keeps them and skips the
-                    // entry's remaining items. Groups from later entries are appended and the
-                    // whole list is evaluated again from its first group.
+                    // A true outcome ends the scan with true. A false one clears the groups
+                    // before the next entry.
                     if (globalBool == true)
                     {
-                        break;
+                        return true;
                     }
                     else if (globalBool == false)
                     {
