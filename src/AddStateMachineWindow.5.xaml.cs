@@ -109,6 +109,7 @@ namespace PMisuseAn
                 // save the state machine to DB
                 MisUseAnObjectsDB.addStateMachineDB(this.machine_,
                     MainWindow.clusterName);  //** this will update the statemachine properties ** //
+                allExistingStateTransitions = null;
                 // The tag, for example "t1,m1,idle,busy,go", is what the delete handler later
                 // splits on commas to find this entry, so its part order must stay as is.
                 string tag = newStateTransition.transitionName + ","
