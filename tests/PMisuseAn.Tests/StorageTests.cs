@@ -17,12 +17,17 @@ public class ClusterTests : Store
         MisUseAnObjectsDB.addClusterDB("c2");
         MisUseAnObjectsDB.addClusterDB(Cluster);
         StoreMachine("m1");
+        foreach (string c in new[] { Cluster, "c2" })
+            PolicyStatementSerialisationEngine.serialise(Wrap<PolicyStatementDB>("policyStatement", "IF name THEN doctor",
+                "policyID", "p1", "transmissionPrinciple", "0"), c);
         Assert.Equal(new[] { Cluster, "c2" }, MisUseAnObjectsDB.loadAllClusters().OrderBy(c => c));
 
         MisUseAnObjectsDB.deleteClusterDB(Cluster);
 
         Assert.Equal(new[] { "c2" }, MisUseAnObjectsDB.loadAllClusters());
         Assert.Empty(MisUseAnObjectsDB.loadAllmachines(Cluster));
+        Assert.Empty(MisUseAnObjectsDB.loadAllPolicyStatementsFull(Cluster));
+        Assert.Single(MisUseAnObjectsDB.loadAllPolicyStatementsFull("c2"));
     }
 }
 
