@@ -43,7 +43,7 @@ namespace PMisuseAn.behaviour.model
         static Random r_his_var = new Random();
 
         //incremental mechanism for alternating sending primary and secondary messages
-        static int intCount = 0;
+        int intCount = 0;
 
         //task environment instance
         public static bool isStateMessage = false;
@@ -284,7 +284,7 @@ namespace PMisuseAn.behaviour.model
             {
                 // Secondary messages need an even seed and at least one recorded interaction. Odd
                 // seeds, or an empty history, always produce a primary message.
-                if (HistorySerialisationEngine.totalInteractions() > 0)
+                if (HistorySerialisationEngine.getStackedInteractionList(EmulationEnvironmentWindow.sourceAgentName).Count > 0)
                 {
                     //send secondary message
                     stateTransitionInteraction = genSecondaryMessage(sendAgent, seed, seed, parameterisedInstances, sourceAgent);
@@ -360,7 +360,7 @@ namespace PMisuseAn.behaviour.model
             List<object> paramInstances = null;
             List<Dictionary<Dictionary<Agent,Agent>,ListDictionary>> interactionCandidate=new List<Dictionary<Dictionary<Agent,Agent>,ListDictionary>>();
             //load the interaction history for all the interactions
-            Stack<int> allInteractions = HistorySerialisationEngine.getStackedInteractionList();
+            Stack<int> allInteractions = HistorySerialisationEngine.getStackedInteractionList(EmulationEnvironmentWindow.sourceAgentName);
             foreach (int historyKey in allInteractions)
             {
                 // Each history item is read up to 11 times, the first read plus 10 retries, before
@@ -441,9 +441,9 @@ namespace PMisuseAn.behaviour.model
             //change the default MA to Source Agent
             if (intCount % 3 == 0)
             {
-                // intCount is static and counts every primary message across all Context objects.
-                // Calls 0, 3 and 6 use the source agent as subject; calls 1, 2, 4 and 5 use the
-                // sender. It advances even when no message is built.
+                // intCount counts the primary messages of this Context. Calls 0, 3 and 6 use the
+                // source agent as subject; calls 1, 2, 4 and 5 use the sender. It advances even
+                // when no message is built.
                 transitionAgent = sourceAgent;
             }
             else
