@@ -152,20 +152,19 @@ namespace PMisuseAn
                 // below and the delete handler both rely on it.
                 newStateActionItem.Tag = newAction.name + "," + stateName_;
                 newStateActionItem.AddHandler(TreeViewItem.SelectedEvent, new RoutedEventHandler(state_action_TreeViewItem_Selected));
-                // Despite its name, this flag is true when a matching item already exists, and
-                // then the new item is not added.
-                bool itemToBeAdded = false;
+                // When a matching item already exists, the new item is not added.
+                bool itemExists = false;
                 // The loop does not break, but one match is enough to set the flag.
                 foreach (TreeViewItem tvi in stateActionSelected_tv.Items)
                 {
                     string tag = (string)tvi.Tag;
                     if (tag.Equals((string)newStateActionItem.Tag))
                     {
-                        itemToBeAdded = true;
+                        itemExists = true;
                     }
                 }
 
-                if (!itemToBeAdded)
+                if (!itemExists)
                 {
                     stateActionSelected_tv.Items.Add(newStateActionItem);
                     stateActionSelected_tv.IsExpanded = true;
@@ -312,17 +311,17 @@ namespace PMisuseAn
 
                 // As in the update handler, a true flag means an item with this tag is already
                 // shown and the new item is dropped.
-                bool itemToBeAdded = false;
+                bool itemExists = false;
                 foreach (TreeViewItem tvi in stateActionSelected_tv.Items)
                 {
                     string tag = (string)tvi.Tag;
                     if (tag.Equals((string)newStateActionItem.Tag))
                     {
-                        itemToBeAdded = true;
+                        itemExists = true;
                     }
                 }
 
-                if (!itemToBeAdded)
+                if (!itemExists)
                 {
                     stateActionSelected_tv.Items.Add(newStateActionItem);
                     stateActionSelected_tv.IsExpanded = true;

@@ -1067,20 +1067,18 @@ namespace PMisuseAn.io
                 {
                     if (state.isCallable)
                     {
-                        // Despite its name, notFound becomes true when the state name has already
-                        // been emitted. States with the same name in different machines therefore
-                        // give one attribute.
-                        bool notFound = false;
+                        // States with the same name in different machines give one attribute.
+                        bool alreadyListed = false;
                         foreach (string s in stateNames)
                         {
                             if (s.Equals(state.name))
                             {
-                                notFound = true;
+                                alreadyListed = true;
                                 break;
                             }
                         }
 
-                        if (!notFound)
+                        if (!alreadyListed)
                         {
                             stateNames.Add(state.name);
                             // This synthetic attribute is built on the fly and never stored. Its

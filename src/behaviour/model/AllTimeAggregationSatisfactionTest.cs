@@ -994,19 +994,17 @@ namespace PMisuseAn.behaviour.model
                                         skipAndChain = joinCondition.Equals("∧");
                                         continue;
                                     }
-                                    // Despite its name, this flag means at least one entry in the
-                                    // segment was false. An empty segment therefore counts as
-                                    // satisfied.
-                                    bool overAllResult = false;
+                                    // An empty segment counts as satisfied.
+                                    bool hasFalseEntry = false;
                                     foreach (DictionaryEntry indexResult in indexedAndResult)
                                     {
                                         Boolean resultxyz = (Boolean)indexResult.Value;
                                         if (!resultxyz)
                                         {
-                                            overAllResult = true;
+                                            hasFalseEntry = true;
                                         }
                                     }
-                                    if (!overAllResult)
+                                    if (!hasFalseEntry)
                                     {
                                         policyAttributeResult = true;
                                     }

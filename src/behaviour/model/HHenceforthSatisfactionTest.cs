@@ -620,15 +620,15 @@ namespace PMisuseAn.behaviour.model
                     continue;
                 }
 
-                bool combinedJoinStatus = false;
+                bool hasFalseEntry = false;
 
                 foreach (DictionaryEntry de in lsDictTests)
                 {
                     bool val = (bool)de.Value;
                     if (val == false)
-                        combinedJoinStatus = true;
+                        hasFalseEntry = true;
                 }
-                if (!combinedJoinStatus)
+                if (!hasFalseEntry)
                 {
                     transitionSatisfy = true;
                 }

@@ -654,17 +654,17 @@ namespace PMisuseAn.behaviour.model
                     skipAndChain = specieType.Equals("∧");
                     continue;
                 }
-                bool specieResult = false;
+                bool hasFalseEntry = false;
                 foreach (System.Collections.DictionaryEntry specie in specieList)
                 {
                     // A group is true when it holds no false entry, so an empty group is true.
                     bool s = (bool)specie.Value;
                     if (!s)
                     {
-                        specieResult = true;
+                        hasFalseEntry = true;
                     }
                 }
-                if (!specieResult)
+                if (!hasFalseEntry)
                 {
                     result = true;
                 }

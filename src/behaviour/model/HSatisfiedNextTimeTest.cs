@@ -596,17 +596,17 @@ namespace PMisuseAn.behaviour.model
                     skipAndChain = valueop.Equals("∧");
                     continue;
                 }
-                bool boolConst = false;
+                bool hasFalseEntry = false;
                 foreach (DictionaryEntry de2 in ld)
                 {
                     bool v2 = (bool)de2.Value;
                     if (!v2)
                     {
-                        boolConst = true;
+                        hasFalseEntry = true;
                     }
                 }
 
-                if (!boolConst)
+                if (!hasFalseEntry)
                     satisfied = true;
                 else
                     satisfied = false;

@@ -660,7 +660,7 @@ namespace PMisuseAn.behaviour.model
                         }
 
                         // Set when the group holds at least one false entry.
-                        bool localBool = false;
+                        bool hasFalseEntry = false;
 
                         foreach (DictionaryEntry ji in lD)
                         {
@@ -668,11 +668,11 @@ namespace PMisuseAn.behaviour.model
 
                             if (onlyChecks == false)
                             {
-                                localBool = true;
+                                hasFalseEntry = true;
                             }
 
                         }
-                        if (localBool == true)
+                        if (hasFalseEntry == true)
                         {
                             globalBool = false;
 

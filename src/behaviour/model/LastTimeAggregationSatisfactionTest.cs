@@ -936,18 +936,17 @@ namespace PMisuseAn.behaviour.model
                                     skipAndChain = subValue.Equals("∧");
                                     continue;
                                 }
-                                // Despite the name, fullyTrue is set when any entry is false. A
-                                // clause counts as true only when every entry in it is true.
-                                bool fullyTrue = false;
+                                // A clause counts as true only when every entry in it is true.
+                                bool hasFalseEntry = false;
                                 foreach (DictionaryEntry itemEntry in subDictionary)
                                 {
                                     bool subValue1 = (bool)itemEntry.Value;
                                     if (!subValue1)
                                     {
-                                        fullyTrue = true;
+                                        hasFalseEntry = true;
                                     }
                                 }
-                                if (!fullyTrue)
+                                if (!hasFalseEntry)
                                 {
                                     logicallyConjoinValue = true;
                                 }

@@ -72,9 +72,9 @@ namespace PMisuseAn.behaviour.model
                     // an intersection finds a false one.
                     foreach (DictionaryEntry singleAttribEntry in scopedAttribIdentifiers)
                     {
-                        // Despite the name, this also becomes true when an intersection is already
-                        // decided false. Either way it only means "stop scanning identifiers".
-                        bool unionAchieved = false;
+                        // Set once a union is decided true or an intersection false, which stops
+                        // the scan over identifiers.
+                        bool joinDecided = false;
                         // Keeps the outcomes of the last identifier processed, and only those are
                         // used by the join check below. If attribIndIdentifier is empty this stays
                         // null, and the foreach over it throws.
@@ -138,18 +138,18 @@ namespace PMisuseAn.behaviour.model
                             // The connector strings are compared literally, so a ")" connector
                             // never triggers an early stop.
                             if(status && matchedAttribJoinConnecter.Equals("union")){
-                                unionAchieved=true;
+                                joinDecided=true;
                                 break;
                             }
                             else if(!status && matchedAttribJoinConnecter.Equals("intersection")){
-                                unionAchieved=true;
+                                joinDecided=true;
                                 break;
                             }
                         }//end foreach
 
                         // Stops checking further identifiers of this scope once its join result is
                         // already known.
-                        if(unionAchieved)
+                        if(joinDecided)
                         {
                             break;
                         }

@@ -519,18 +519,17 @@ namespace PMisuseAn.behaviour.model
                     continue;
                 }
 
-                // isSat becomes true once any entry in the group is false, so a group is fulfilled
-                // only when all its entries are true.
-                bool isSat = false;
+                // A group is fulfilled only when all its entries are true.
+                bool hasFalseEntry = false;
                 foreach (DictionaryEntry deDebug in ldebug)
                 {
                     bool deDebugInside = (bool)deDebug.Value;
                     if (!deDebugInside)
-                        isSat = true;
+                        hasFalseEntry = true;
 
                 }
 
-                if (!isSat)
+                if (!hasFalseEntry)
                     singleContextFulfilled = true;
                 else
                     singleContextFulfilled = false;

@@ -702,14 +702,14 @@ namespace PMisuseAn.behaviour.model
                     continue;
                 }
 
-                bool questionFound = false;
+                bool hasFalseEntry = false;
                 foreach (DictionaryEntry questionEntry in tests)
                 {
                     bool answer = (bool)questionEntry.Value;
 
                     if (!answer)
                     {
-                        questionFound = true;
+                        hasFalseEntry = true;
 
                     }
 
@@ -717,7 +717,7 @@ namespace PMisuseAn.behaviour.model
 
                 // A group passes only when none of its entries is false, so a group with no
                 // entries counts as true.
-                if (!questionFound)
+                if (!hasFalseEntry)
                     testResult = true;
                 else
                     testResult = false;

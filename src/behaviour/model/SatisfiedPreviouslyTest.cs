@@ -525,20 +525,19 @@ namespace PMisuseAn.behaviour.model
                             continue;
                         }
 
-                        // Despite the name, this flag becomes true when any entry in the group is
-                        // false, so a group succeeds only when every entry is true; an empty group
+                        // A group succeeds only when every entry is true; an empty group
                         // succeeds.
-                        Boolean areAllConstraintsMet = false;
+                        Boolean hasFalseEntry = false;
                         foreach (DictionaryEntry de1 in containingParentheses1)
                         {
                             Boolean actualValue = (Boolean)de1.Value;
                             if (!actualValue)
                             {
-                                areAllConstraintsMet = true;
+                                hasFalseEntry = true;
                             }
                         }
 
-                        if (!areAllConstraintsMet)
+                        if (!hasFalseEntry)
                         {
                             success = true;
                         }
