@@ -48,7 +48,7 @@ namespace PMisuseAn.io {
 
         }
 
-        public static GroupFunctionDB deSerialiseActorDB(String clusterName, String groupFunctionName) {
+        public static GroupFunctionDB deSerialiseGroupFunctionDB(String clusterName, String groupFunctionName) {
             if (!Directory.Exists(activeDir)) { Directory.CreateDirectory(activeDir); }
             newPath = Path.Combine(activeDir, clusterName);
             _clusterName = clusterName;

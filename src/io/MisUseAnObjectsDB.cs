@@ -1335,9 +1335,8 @@ namespace PMisuseAn.io
         /// <param name="machineName : the event associated state machine. </param>
         public static behaviour.model.Event findEvent(string eventName, string machineName, string clusterName)
         {
-            // This looks up a machine record, despite the deSerialiseActorDB name. A missing
-            // machine throws, and a missing event returns null.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            // A missing machine throws, and a missing event returns null.
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             behaviour.model.Event e = null;
             foreach (behaviour.model.Event ev in stateMachineDB.stateMachine.events)
             {
@@ -1360,7 +1359,7 @@ namespace PMisuseAn.io
         public static StateMachineDB findStateMachine(string machineName, string clusterName)
         {
             // The stored wrapper is returned as is, and may be null.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
 
             return stateMachineDB;
 
@@ -1397,7 +1396,7 @@ namespace PMisuseAn.io
         public static GroupFunctionDB findGroupFunction(string groupFunctionName, string clusterName)
         {
             // Any result, including null, comes straight from the engine.
-            GroupFunctionDB groupFunctionDB = GroupFunctionSerialisationEngine.deSerialiseActorDB(clusterName, groupFunctionName);
+            GroupFunctionDB groupFunctionDB = GroupFunctionSerialisationEngine.deSerialiseGroupFunctionDB(clusterName, groupFunctionName);
 
             return groupFunctionDB;
 
@@ -1410,7 +1409,7 @@ namespace PMisuseAn.io
         /// <param name="clusterName            : the domain cluster name.</param>
         public static PolicyFunctionDB findPolicyFunction(string policyFunctionName, string clusterName)
         {
-            PolicyFunctionDB policyFunctionDB = PolicyFunctionSerialisationEngine.deSerialiseActorDB(clusterName, policyFunctionName);
+            PolicyFunctionDB policyFunctionDB = PolicyFunctionSerialisationEngine.deSerialisePolicyFunctionDB(clusterName, policyFunctionName);
 
             return policyFunctionDB;
 
@@ -1518,7 +1517,7 @@ namespace PMisuseAn.io
             // Each edit to a machine follows the same three steps: deserialise the whole machine,
             // delete its record, then serialise the edited copy under the same name. The read must
             // come first, because after the delete there is nothing to load.
-            StateMachineDB stateMachine = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, event_.machineName);
+            StateMachineDB stateMachine = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, event_.machineName);
             // The machine must exist. stateMachine is dereferenced on the next line with no null
             // check.
             StateMachineSerialisationEngine.deleteStateMachineDB(event_.machineName, clusterName);
@@ -1588,7 +1587,7 @@ namespace PMisuseAn.io
                 // The source machine must exist, or the next line throws. The deserialised object
                 // is renamed in memory and written under the new name, and the source record is
                 // not rewritten.
-                StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, originalmachineName);
+                StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, originalmachineName);
 
                 stateMachineDB.stateMachine.machineName = cloneMachineName;
                 stateMachineDB.stateMachine.clusterName = clusterName;
@@ -1723,7 +1722,7 @@ namespace PMisuseAn.io
         {
             // The machine must exist. If no state has this name, the start state stays unchanged
             // but the record is still deleted and rewritten.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             foreach (behaviour.model.State s in stateMachineDB.stateMachine.states)
             {
@@ -1748,7 +1747,7 @@ namespace PMisuseAn.io
         {
             // The machine must exist. If no state has this name, the end state stays unchanged,
             // but the record is still rewritten.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
 
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             foreach (behaviour.model.State s in stateMachineDB.stateMachine.states)
@@ -1793,7 +1792,7 @@ namespace PMisuseAn.io
         {
             // The machine named by state.machineName must exist. Whether a repeated state name is
             // added depends on StateMachine.addState.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, state.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, state.machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(state.machineName, clusterName);
             stateMachineDB.stateMachine.addState(state);
             StateMachineSerialisationEngine.serialise(state.machineName, clusterName, stateMachineDB);
@@ -1810,7 +1809,7 @@ namespace PMisuseAn.io
         {
             // The existence check runs before the delete, so adding a state that already exists
             // leaves the stored machine untouched.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             bool found = false;
             // The name match is exact. Only the name is compared, not the description.
             foreach (behaviour.model.State s in stateMachineDB.stateMachine.states)
@@ -1849,7 +1848,7 @@ namespace PMisuseAn.io
         public static void addStateTransitionDB(behaviour.model.Transition transition, string clusterName)
         {
             // The machine named by transition.machineName must exist, or the next line throws.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, transition.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, transition.machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(transition.machineName, clusterName);
             stateMachineDB.stateMachine.addStateTransition(transition);
             StateMachineSerialisationEngine.serialise(transition.machineName, clusterName, stateMachineDB);
@@ -1866,7 +1865,7 @@ namespace PMisuseAn.io
                                             , string machineName, string clusterName)
         {
             // This rewrites the machine even when the event or trigger is not found.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName); 
             foreach (behaviour.model.Event e in stateMachineDB.stateMachine.events)
             {
@@ -1897,7 +1896,7 @@ namespace PMisuseAn.io
         {
             // The machine must exist. What happens when no event has the name depends on
             // StateMachine.removeEvent.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             stateMachineDB.stateMachine.removeEvent(eventName);
             StateMachineSerialisationEngine.serialise(machineName, clusterName, stateMachineDB);
@@ -1911,7 +1910,7 @@ namespace PMisuseAn.io
         public static void deleteStateTransitionDBTransStateEvent(behaviour.model.Transition transition, string clusterName)
         {
             // The transition is removed by name, so the other fields of the argument are ignored.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, transition.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, transition.machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(transition.machineName, clusterName);
             stateMachineDB.stateMachine.removeStateTransition(transition.transitionName);
             StateMachineSerialisationEngine.serialise(transition.machineName, clusterName, stateMachineDB);
@@ -1950,7 +1949,7 @@ namespace PMisuseAn.io
         /// <returns>the start state</returns>
         public static string getStartState(string machineName, string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             // This tolerates both a missing machine and a machine without a start state, and
             // returns null for either.
             if (stateMachineDB != null && stateMachineDB.stateMachine.startState != null)
@@ -1968,7 +1967,7 @@ namespace PMisuseAn.io
         /// <returns>the end state</returns>
         public static string getEndState(string machineName, string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             // This tolerates both a missing machine and a machine without an end state, and
             // returns null for either.
             if (stateMachineDB != null && stateMachineDB.stateMachine.endState != null)
@@ -2024,7 +2023,7 @@ namespace PMisuseAn.io
         {
             // This does the same as deleteEventDB, with the machine and event arguments in the
             // other order.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             stateMachineDB.stateMachine.removeEvent(eventName);
             StateMachineSerialisationEngine.serialise(machineName, clusterName, stateMachineDB);
@@ -2041,7 +2040,7 @@ namespace PMisuseAn.io
         {
             // The state is removed by name. Whether transitions or the start and end states that
             // refer to it are also removed depends on StateMachine.removeState.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             stateMachineDB.stateMachine.removeState(stateName);
             StateMachineSerialisationEngine.serialise(machineName, clusterName, stateMachineDB);
@@ -2055,7 +2054,7 @@ namespace PMisuseAn.io
         /// <param name="actionName       : the state action name. </param>
         public static void deleteStateActionDB(string machineName, string stateName, string actionName,string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             // This rewrites the machine even when the state or action is not found. Only the first
             // state with the name is searched.
@@ -2088,7 +2087,7 @@ namespace PMisuseAn.io
                                                                      , string operationalAttribute, string clusterName)
         {
             // This rewrites the machine even when the state, action or attribute is not found.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             foreach (behaviour.model.State s in stateMachineDB.stateMachine.states)
             {
@@ -2118,7 +2117,7 @@ namespace PMisuseAn.io
         {
             // Only the first equal attribute is removed. The inner break keeps the foreach clear
             // of the changed list.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             foreach (behaviour.model.Event e in stateMachineDB.stateMachine.events)
             {
@@ -2150,7 +2149,7 @@ namespace PMisuseAn.io
         {
             // The trigger goes to the first event whose name matches event_.name. The passed-in
             // object itself is not changed.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, event_.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, event_.machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(event_.machineName, clusterName);
             foreach (behaviour.model.Event e in stateMachineDB.stateMachine.events)
             {
@@ -2172,7 +2171,7 @@ namespace PMisuseAn.io
         {
             // The action is attached to the first state named action.stateName. If none matches,
             // the action is dropped but the machine is still rewritten.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, action.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, action.machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(action.machineName, clusterName);
             foreach (behaviour.model.State s in stateMachineDB.stateMachine.states)
             {
@@ -2197,7 +2196,7 @@ namespace PMisuseAn.io
         {
             // This builds a new Action whose machine, state and cluster fields match the target,
             // so later lookups by these keys find it.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(machineName, clusterName);
             behaviour.model.Action action;
             foreach (behaviour.model.State s in stateMachineDB.stateMachine.states)
@@ -2228,7 +2227,7 @@ namespace PMisuseAn.io
         {
             // The attribute is added to the stored action matched by state name and action name.
             // The action_ argument is only used for those keys.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, action_.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, action_.machineName);
             StateMachineSerialisationEngine.deleteStateMachineDB(action_.machineName, clusterName);
             foreach (behaviour.model.State s in stateMachineDB.stateMachine.states)
             {
@@ -2259,7 +2258,7 @@ namespace PMisuseAn.io
         {
             // Unlike the other event edits, a missing machine is tolerated here, and nothing is
             // written.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, event_.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, event_.machineName);
             if (stateMachineDB != null)
             {
                 StateMachineSerialisationEngine.deleteStateMachineDB(event_.machineName, clusterName);
@@ -2286,7 +2285,7 @@ namespace PMisuseAn.io
         {
             // An update replaces the stored event with this object, by removing by name and then
             // adding. It is a no-op for a missing machine.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, event_.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, event_.machineName);
             if (stateMachineDB != null)
             {
                 StateMachineSerialisationEngine.deleteStateMachineDB(event_.machineName, clusterName);
@@ -2306,7 +2305,7 @@ namespace PMisuseAn.io
         {
             // The stored transition is replaced, matched by transitionName. It is a no-op for a
             // missing machine.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, transition.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, transition.machineName);
             if (stateMachineDB != null)
             {
                 StateMachineSerialisationEngine.deleteStateMachineDB(transition.machineName, clusterName);
@@ -2325,7 +2324,7 @@ namespace PMisuseAn.io
         {
             // The flag is set on the stored transition before the record is deleted, so a missing
             // transition throws with the record intact. "true" marks the point, "" clears it.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, transition.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, transition.machineName);
             if (stateMachineDB != null)
             {
                 stateMachineDB.stateMachine.getStateTransition(transition.transitionName, transition.startState, transition.endState, transition.associatedEevent).isMisusePoint = isMisusePoint.Equals("true");
@@ -2370,7 +2369,7 @@ namespace PMisuseAn.io
         public static void updateStateDB(behaviour.model.State state_, string clusterName)
         {
             // The stored state is replaced, matched by name. It is a no-op for a missing machine.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, state_.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, state_.machineName);
             if (stateMachineDB != null)
             {
                 StateMachineSerialisationEngine.deleteStateMachineDB(state_.machineName, clusterName);
@@ -2434,7 +2433,7 @@ namespace PMisuseAn.io
         public static void updateStateMisusePointDB(behaviour.model.State state_, string clusterName, string isMisusePoint)
         {
             // Set in place like updateStateTransitionMisusePoint, so the state keeps its list position.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, state_.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, state_.machineName);
             if (stateMachineDB != null)
             {
                 stateMachineDB.stateMachine.getState(state_.name).isMisusePoint = isMisusePoint.Equals("true");
@@ -2461,7 +2460,7 @@ namespace PMisuseAn.io
         {
             // The action is replaced inside the first state named action_.stateName. It is a no-op
             // for a missing machine.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, action_.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, action_.machineName);
             if (stateMachineDB != null)
             {
                 StateMachineSerialisationEngine.deleteStateMachineDB(action_.machineName, clusterName);
@@ -2485,7 +2484,7 @@ namespace PMisuseAn.io
         /// <param name="clusterName       : the cluster name. </param>
         public static void updateStateActionMisusePointDB(behaviour.model.Action action_, string clusterName, string isMisusePoint)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, action_.machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, action_.machineName);
             if (stateMachineDB != null)
             {
                 stateMachineDB.stateMachine.getStateAction(action_.name, action_.stateName).isMisusePoint = isMisusePoint.Equals("true");
@@ -2512,7 +2511,7 @@ namespace PMisuseAn.io
         {
             // This returns the deserialised list itself, or null for a missing machine. Edits to
             // it are not stored.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 List<behaviour.model.Event> events = stateMachineDB.stateMachine.events;
@@ -2531,7 +2530,7 @@ namespace PMisuseAn.io
         public static List<behaviour.model.State> loadAllStates(string machineName, string clusterName)
         {
             // This returns null for a missing machine, so callers that iterate must check for it.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 List<behaviour.model.State> states = stateMachineDB.stateMachine.states;
@@ -2550,7 +2549,7 @@ namespace PMisuseAn.io
         public static List<behaviour.model.Transition> loadAllStateTransitions(string machineName, string clusterName)
         {
             // This returns null for a missing machine.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 List<behaviour.model.Transition> transitions = stateMachineDB.stateMachine.transitions;
@@ -2570,7 +2569,7 @@ namespace PMisuseAn.io
         {
             // There is no break, so if several transitions share the ID, the last in list order is
             // returned. It returns null when none match.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 List<behaviour.model.Transition> transitions = stateMachineDB.stateMachine.transitions;
@@ -2603,7 +2602,7 @@ namespace PMisuseAn.io
         public static behaviour.model.Transition loadStateTransitionDB(string machineName, string transitionName, string startState
                                                                         , string endState, string associateEvent, string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 List<behaviour.model.Transition> transitions = stateMachineDB.stateMachine.transitions;
@@ -2633,7 +2632,7 @@ namespace PMisuseAn.io
         /// <param name="clusterName     : the cluster name. </param>
         public static List<behaviour.model.Action> loadAllStateActions(string machineName, string stateName, string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 // This stays null when the machine exists but has no state with this name.
@@ -2661,7 +2660,7 @@ namespace PMisuseAn.io
         /// <param name="clusterName     : the cluster name. </param>
         public static List<string> loadAllStateActionOperationalAttributes(string machineName, string stateName, string actionName, string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 // This stays null when the state or action is not found. Otherwise it is the
@@ -2697,7 +2696,7 @@ namespace PMisuseAn.io
         public static behaviour.model.Event loadEventDB(string eventName, string machineName
                                                     , string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 behaviour.model.Event ev = null;
@@ -2724,7 +2723,7 @@ namespace PMisuseAn.io
         /// <param name="clusterName     : the cluster name. </param>
         public static behaviour.model.State loadStateDB(string stateName, string machineName, string clusterName)
         {   
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 behaviour.model.State state = null;
@@ -2751,7 +2750,7 @@ namespace PMisuseAn.io
         /// <param name="clusterName     : the cluster name. </param>
         public static behaviour.model.Action loadStateActionDB(string actionName, string stateName, string machineName, string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
             {
                 behaviour.model.Action action = null;
@@ -2830,7 +2829,7 @@ namespace PMisuseAn.io
         /// <param name="clusterName     : the cluster name. </param>
         public static behaviour.model.StateMachine loadStateMachineDB(string machineName, string clusterName)
         {
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName);
             if (stateMachineDB != null)
                 return stateMachineDB.stateMachine;
             else
@@ -3103,7 +3102,7 @@ namespace PMisuseAn.io
         public static void addStateActionMitigationReferencesDB(string actionName, string stateName, MitigationReferences m_ref, string machineName_, string clusterName)
         {
             // The references are stored with the action itself; null drops them.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName_);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName_);
             if (stateMachineDB != null)
             {
                 stateMachineDB.stateMachine.getStateAction(actionName, stateName).mitigationReferences = m_ref;
@@ -3135,7 +3134,7 @@ namespace PMisuseAn.io
         public static void addStateMitigationReferencesDB(string stateName, MitigationReferences m_ref, string machineName_, string clusterName)
         {
             // The references are stored with the state itself; null drops them.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName_);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName_);
             if (stateMachineDB != null)
             {
                 stateMachineDB.stateMachine.getState(stateName).mitigationReferences = m_ref;
@@ -3204,7 +3203,7 @@ namespace PMisuseAn.io
         {
             // The references are stored with the first transition of this name, as
             // updateStateTransitionDB matches by name; null drops them.
-            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseActorDB(clusterName, machineName_);
+            StateMachineDB stateMachineDB = StateMachineSerialisationEngine.deSerialiseStateMachineDB(clusterName, machineName_);
             if (stateMachineDB != null)
             {
                 StateMachineSerialisationEngine.deleteStateMachineDB(machineName_, clusterName);

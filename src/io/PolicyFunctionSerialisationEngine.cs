@@ -99,7 +99,7 @@ namespace PMisuseAn.io
 
 
 
-        public static PolicyFunctionDB deSerialiseActorDB(String clusterName, String policyFunctionName)
+        public static PolicyFunctionDB deSerialisePolicyFunctionDB(String clusterName, String policyFunctionName)
         {
             if (!Directory.Exists(activeDir))
             {
@@ -217,7 +217,7 @@ namespace PMisuseAn.io
         }
 
         /// <summary>
-        /// Counts files for the cluster last passed to serialise or deSerialiseActorDB. Returns 0
+        /// Counts files for the cluster last passed to serialise or deSerialisePolicyFunctionDB. Returns 0
         /// when that folder is missing.
         /// </summary>
         public static int totalPolicyFunctions()

@@ -56,7 +56,7 @@ namespace PMisuseAn.io
             }
         }
 
-        public static StateMachineDB deSerialiseActorDB(string clusterName, string machineName)
+        public static StateMachineDB deSerialiseStateMachineDB(string clusterName, string machineName)
         {
             if (!Directory.Exists(activeDir))
             {
