@@ -529,7 +529,6 @@ namespace PMisuseAn.behaviour.model
                                 // they never fail a segment.
                                 foreach (DictionaryEntry tokenisedContentDictionaryLoop in tokenisedContent)
                                 {
-                                    int tokenIndex = (int)tokenisedContentDictionaryLoop.Key;
                                     Dictionary<String, String> tokenisedContentRecord = (Dictionary<String, String>)tokenisedContentDictionaryLoop.Value;
                                     foreach (KeyValuePair<String, String> tokenisedContentRecordKVP in tokenisedContentRecord)
                                     {

@@ -141,8 +141,7 @@ namespace PMisuseAn.behaviour.model
                             foreach (System.Collections.DictionaryEntry de in tokenisedContent)
                             {
                                 // Each token is an int key with a dictionary from token kind to
-                                // token text. The int key is not used as a result key.
-                                int intKey = (int)de.Key;
+                                // token text.
                                 Dictionary<string, string> dTokenEntry = (Dictionary<string, string>)de.Value;
                                 //get each entry
                                 foreach (KeyValuePair<string, string> desEntry in dTokenEntry)

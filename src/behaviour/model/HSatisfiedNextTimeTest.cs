@@ -125,7 +125,6 @@ namespace PMisuseAn.behaviour.model
                                 //enumerate attribute map of this element
                                 foreach (DictionaryEntry de in tokenisedContent)
                                 {
-                                    int i = (int)de.Key;
                                     Dictionary<string, string> attrMap = (Dictionary<string, string>)de.Value;
                                     foreach (KeyValuePair<string, string> kvp_attr in attrMap)
                                     {

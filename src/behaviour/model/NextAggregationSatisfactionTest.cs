@@ -518,7 +518,6 @@ namespace PMisuseAn.behaviour.model
                         // only failed checks can make a scope false.
                         foreach (DictionaryEntry entr in tokenisedContent)
                         {
-                            int indexKey = (int)entr.Key;
                             Dictionary<string, string> contentDict = (Dictionary<string, string>)entr.Value;
                             foreach (KeyValuePair<string, string> singleContentDict in contentDict)
                             {

@@ -129,7 +129,6 @@ namespace PMisuseAn.behaviour.model
                             // that later number and string tokens read.
                             foreach (DictionaryEntry pair in tokenisedContent)
                             {
-                                int id = (int)pair.Key;
                                 Dictionary<String, String> IDPair = (Dictionary<String, String>)pair.Value;
 
                                 foreach (KeyValuePair<String, String> entry in IDPair)
