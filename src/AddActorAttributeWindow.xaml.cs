@@ -644,8 +644,8 @@ namespace PMisuseAn
                 tr.Cells.Add(new TableCell(par1));
 
                 String attName_ = source_attribute.name;
-                // "(PI)" marks a personally identifiable attribute in the displayed name. X, Y and
-                // Z use the same suffix, plus "(P*)" for private attributes.
+                // "(PI)" marks a personally identifiable attribute in the displayed name. The
+                // walkers use the same suffix, plus "(P*)" for private attributes.
                 if (source_attribute.personallyIdentifiable)
                 {
                     attName_ = attName_ + "(PI)";
@@ -675,9 +675,9 @@ namespace PMisuseAn
                     {
                         iter = source_attribute;
 
-                        X(iter, par4, par5);
-                        Y(iter, par4, par5);
-                        Z(iter, par4, par5);
+                        walkImpliedFrom(iter, par4, par5);
+                        walkSymmetry(iter, par4, par5);
+                        walkImpliedTo(iter, par4, par5);
                     }
                 }
 
@@ -687,9 +687,9 @@ namespace PMisuseAn
                     {
                         iter = source_attribute;
 
-                        XInv(iter, par4, par5);
-                        YInv(iter, par4, par5);
-                        ZInv(iter, par4, par5);
+                        walkImpliedFromInv(iter, par4, par5);
+                        walkSymmetryInv(iter, par4, par5);
+                        walkImpliedToInv(iter, par4, par5);
                     }
                 }
 
@@ -699,9 +699,9 @@ namespace PMisuseAn
                     {
                         iter = source_attribute;
 
-                        X(iter, par4, par5);
-                        Y(iter, par4, par5);
-                        Z(iter, par4, par5);
+                        walkImpliedFrom(iter, par4, par5);
+                        walkSymmetry(iter, par4, par5);
+                        walkImpliedTo(iter, par4, par5);
                     }
                 }
 
@@ -711,9 +711,9 @@ namespace PMisuseAn
                     {
                         iter = source_attribute;
 
-                        XInv(iter, par4, par5);
-                        YInv(iter, par4, par5);
-                        ZInv(iter, par4, par5);
+                        walkImpliedFromInv(iter, par4, par5);
+                        walkSymmetryInv(iter, par4, par5);
+                        walkImpliedToInv(iter, par4, par5);
                     }
                 }
 
@@ -723,9 +723,9 @@ namespace PMisuseAn
                     {
                         iter = source_attribute;
 
-                        X(iter, par4, par5);
-                        Y(iter, par4, par5);
-                        Z(iter, par4, par5);
+                        walkImpliedFrom(iter, par4, par5);
+                        walkSymmetry(iter, par4, par5);
+                        walkImpliedTo(iter, par4, par5);
                     }
                 }
 
@@ -735,9 +735,9 @@ namespace PMisuseAn
                     {
                         iter = source_attribute;
 
-                        XInv(iter, par4, par5);
-                        YInv(iter, par4, par5);
-                        ZInv(iter, par4, par5);
+                        walkImpliedFromInv(iter, par4, par5);
+                        walkSymmetryInv(iter, par4, par5);
+                        walkImpliedToInv(iter, par4, par5);
                     }
                 }
 
@@ -786,9 +786,9 @@ namespace PMisuseAn
         /// into p4 and each attribute's aggregation statements into p5, then recurses into every
         /// relation list of each neighbour.
         /// </summary>
-        private void X(Attribute iter, Paragraph p4, Paragraph p5)
+        private void walkImpliedFrom(Attribute iter, Paragraph p4, Paragraph p5)
         {
-            if (!walkedRelations.Add("X|" + iter.name)) return;
+            if (!walkedRelations.Add("walkImpliedFrom|" + iter.name)) return;
 
 
             foreach (Attribute att_ in iter.implied_from)
@@ -903,41 +903,41 @@ namespace PMisuseAn
                     {
                         iter = att_;
 
-                        X(iter, p4, p5);
+                        walkImpliedFrom(iter, p4, p5);
                     }
                     if (att_.symmetry.Count > 0)
                     {
                         iter = att_;
 
 
-                        Y(iter, p4, p5);
+                        walkSymmetry(iter, p4, p5);
                     }
                     if (att_.implied_to.Count > 0)
                     {
                         iter = att_;
 
 
-                        Z(iter, p4, p5);
+                        walkImpliedTo(iter, p4, p5);
                     }
                     if (att_.implied_from_inv.Count > 0)
                     {
                         iter = att_;
 
-                        XInv(iter, p4, p5);
+                        walkImpliedFromInv(iter, p4, p5);
                     }
                     if (att_.symmetry_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        YInv(iter, p4, p5);
+                        walkSymmetryInv(iter, p4, p5);
                     }
                     if (att_.implied_to_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        ZInv(iter, p4, p5);
+                        walkImpliedToInv(iter, p4, p5);
                     }
 
 
@@ -946,12 +946,12 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// Mirror of X over implied_from_inv. The line is written as "iter → neighbour", so the
-        /// arrow points away from iter.
+        /// Mirror of walkImpliedFrom over implied_from_inv. The line is written as
+        /// "iter → neighbour", so the arrow points away from iter.
         /// </summary>
-        private void XInv(Attribute iter, Paragraph p4, Paragraph p5)
+        private void walkImpliedFromInv(Attribute iter, Paragraph p4, Paragraph p5)
         {
-            if (!walkedRelations.Add("XInv|" + iter.name)) return;
+            if (!walkedRelations.Add("walkImpliedFromInv|" + iter.name)) return;
             foreach (Attribute att_ in iter.implied_from_inv)
             {
                 if (!(iter.name.Equals(att_.name)))
@@ -1051,41 +1051,41 @@ namespace PMisuseAn
                     {
                         iter = att_;
 
-                        X(iter, p4, p5);
+                        walkImpliedFrom(iter, p4, p5);
                     }
                     if (att_.symmetry.Count > 0)
                     {
                         iter = att_;
 
 
-                        Y(iter, p4, p5);
+                        walkSymmetry(iter, p4, p5);
                     }
                     if (att_.implied_to.Count > 0)
                     {
                         iter = att_;
 
 
-                        Z(iter, p4, p5);
+                        walkImpliedTo(iter, p4, p5);
                     }
                     if (att_.implied_from_inv.Count > 0)
                     {
                         iter = att_;
 
-                        XInv(iter, p4, p5);
+                        walkImpliedFromInv(iter, p4, p5);
                     }
                     if (att_.symmetry_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        YInv(iter, p4, p5);
+                        walkSymmetryInv(iter, p4, p5);
                     }
                     if (att_.implied_to_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        ZInv(iter, p4, p5);
+                        walkImpliedToInv(iter, p4, p5);
                     }
 
                 }
@@ -1096,9 +1096,9 @@ namespace PMisuseAn
         /// Walks symmetry links and prints "iter ↔ neighbour". Both directions of the same pair
         /// produce different strings, so "a ↔ b" and "b ↔ a" can both appear.
         /// </summary>
-        private void Y(Attribute iter, Paragraph p4, Paragraph p5)
+        private void walkSymmetry(Attribute iter, Paragraph p4, Paragraph p5)
         {
-            if (!walkedRelations.Add("Y|" + iter.name)) return;
+            if (!walkedRelations.Add("walkSymmetry|" + iter.name)) return;
 
             foreach (Attribute att_ in iter.symmetry)
             {
@@ -1198,41 +1198,41 @@ namespace PMisuseAn
                     {
                         iter = att_;
 
-                        X(iter, p4, p5);
+                        walkImpliedFrom(iter, p4, p5);
                     }
                     if (att_.symmetry.Count > 0)
                     {
                         iter = att_;
 
 
-                        Y(iter, p4, p5);
+                        walkSymmetry(iter, p4, p5);
                     }
                     if (att_.implied_to.Count > 0)
                     {
                         iter = att_;
 
 
-                        Z(iter, p4, p5);
+                        walkImpliedTo(iter, p4, p5);
                     }
                     if (att_.implied_from_inv.Count > 0)
                     {
                         iter = att_;
 
-                        XInv(iter, p4, p5);
+                        walkImpliedFromInv(iter, p4, p5);
                     }
                     if (att_.symmetry_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        YInv(iter, p4, p5);
+                        walkSymmetryInv(iter, p4, p5);
                     }
                     if (att_.implied_to_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        ZInv(iter, p4, p5);
+                        walkImpliedToInv(iter, p4, p5);
                     }
 
                 }
@@ -1240,11 +1240,11 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// Mirror of Y over symmetry_inv. It prints "neighbour ↔ iter".
+        /// Mirror of walkSymmetry over symmetry_inv. It prints "neighbour ↔ iter".
         /// </summary>
-        private void YInv(Attribute iter, Paragraph p4, Paragraph p5)
+        private void walkSymmetryInv(Attribute iter, Paragraph p4, Paragraph p5)
         {
-            if (!walkedRelations.Add("YInv|" + iter.name)) return;
+            if (!walkedRelations.Add("walkSymmetryInv|" + iter.name)) return;
 
             foreach (Attribute att_ in iter.symmetry_inv)
             {
@@ -1345,41 +1345,41 @@ namespace PMisuseAn
                     {
                         iter = att_;
 
-                        X(iter, p4, p5);
+                        walkImpliedFrom(iter, p4, p5);
                     }
                     if (att_.symmetry.Count > 0)
                     {
                         iter = att_;
 
 
-                        Y(iter, p4, p5);
+                        walkSymmetry(iter, p4, p5);
                     }
                     if (att_.implied_to.Count > 0)
                     {
                         iter = att_;
 
 
-                        Z(iter, p4, p5);
+                        walkImpliedTo(iter, p4, p5);
                     }
                     if (att_.implied_from_inv.Count > 0)
                     {
                         iter = att_;
 
-                        XInv(iter, p4, p5);
+                        walkImpliedFromInv(iter, p4, p5);
                     }
                     if (att_.symmetry_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        YInv(iter, p4, p5);
+                        walkSymmetryInv(iter, p4, p5);
                     }
                     if (att_.implied_to_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        ZInv(iter, p4, p5);
+                        walkImpliedToInv(iter, p4, p5);
                     }
                 }
             }
@@ -1387,11 +1387,11 @@ namespace PMisuseAn
 
         /// <summary>
         /// Walks implied_to and prints "iter → neighbour". The recursion rules are the same as in
-        /// X.
+        /// walkImpliedFrom.
         /// </summary>
-        private void Z(Attribute iter, Paragraph p4, Paragraph p5)
+        private void walkImpliedTo(Attribute iter, Paragraph p4, Paragraph p5)
         {
-            if (!walkedRelations.Add("Z|" + iter.name)) return;
+            if (!walkedRelations.Add("walkImpliedTo|" + iter.name)) return;
 
 
             foreach (Attribute att_ in iter.implied_to)
@@ -1492,41 +1492,41 @@ namespace PMisuseAn
                     {
                         iter = att_;
 
-                        X(iter, p4, p5);
+                        walkImpliedFrom(iter, p4, p5);
                     }
                     if (att_.symmetry.Count > 0)
                     {
                         iter = att_;
 
 
-                        Y(iter, p4, p5);
+                        walkSymmetry(iter, p4, p5);
                     }
                     if (att_.implied_to.Count > 0)
                     {
                         iter = att_;
 
 
-                        Z(iter, p4, p5);
+                        walkImpliedTo(iter, p4, p5);
                     }
                     if (att_.implied_from_inv.Count > 0)
                     {
                         iter = att_;
 
-                        XInv(iter, p4, p5);
+                        walkImpliedFromInv(iter, p4, p5);
                     }
                     if (att_.symmetry_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        YInv(iter, p4, p5);
+                        walkSymmetryInv(iter, p4, p5);
                     }
                     if (att_.implied_to_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        ZInv(iter, p4, p5);
+                        walkImpliedToInv(iter, p4, p5);
                     }
 
                 }
@@ -1534,12 +1534,12 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// Mirror of Z over implied_to_inv. It prints "neighbour → iter", matching the orientation
-        /// of X.
+        /// Mirror of walkImpliedTo over implied_to_inv. It prints "neighbour → iter", matching the
+        /// orientation of walkImpliedFrom.
         /// </summary>
-        private void ZInv(Attribute iter, Paragraph p4, Paragraph p5)
+        private void walkImpliedToInv(Attribute iter, Paragraph p4, Paragraph p5)
         {
-            if (!walkedRelations.Add("ZInv|" + iter.name)) return;
+            if (!walkedRelations.Add("walkImpliedToInv|" + iter.name)) return;
 
 
             foreach (Attribute att_ in iter.implied_to_inv)
@@ -1641,54 +1641,54 @@ namespace PMisuseAn
                     {
                         iter = att_;
 
-                        X(iter, p4, p5);
+                        walkImpliedFrom(iter, p4, p5);
                     }
                     if (att_.symmetry.Count > 0)
                     {
                         iter = att_;
 
 
-                        Y(iter, p4, p5);
+                        walkSymmetry(iter, p4, p5);
                     }
                     if (att_.implied_to.Count > 0)
                     {
                         iter = att_;
 
 
-                        Z(iter, p4, p5);
+                        walkImpliedTo(iter, p4, p5);
                     }
                     if (att_.implied_from_inv.Count > 0)
                     {
                         iter = att_;
 
-                        XInv(iter, p4, p5);
+                        walkImpliedFromInv(iter, p4, p5);
                     }
                     if (att_.symmetry_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        YInv(iter, p4, p5);
+                        walkSymmetryInv(iter, p4, p5);
                     }
                     if (att_.implied_to_inv.Count > 0)
                     {
                         iter = att_;
 
 
-                        ZInv(iter, p4, p5);
+                        walkImpliedToInv(iter, p4, p5);
                     }
                 }
             }
         }
 
         /// <summary>
-        /// Dialog-side version of Z. Deduplication uses containedimplications instead of paragraph
-        /// text, and each new aggregation statement becomes a CheckBox in att_aggregation_listBox
-        /// whose Checked event deletes that statement.
+        /// Dialog-side version of walkImpliedTo. Deduplication uses containedimplications instead of
+        /// paragraph text, and each new aggregation statement becomes a CheckBox in
+        /// att_aggregation_listBox whose Checked event deletes that statement.
         /// </summary>
-        private void Zthis(Attribute iter)
+        private void listImpliedTo(Attribute iter)
         {
-            if (!walkedRelations.Add("Zthis|" + iter.name)) return;
+            if (!walkedRelations.Add("listImpliedTo|" + iter.name)) return;
 
 
             foreach (Attribute att in iter.implied_to)
@@ -1700,7 +1700,7 @@ namespace PMisuseAn
                     String str_exp = iter.name + " → " + att.name;
                     bool exists = false;
 
-                    // containedimplications must be non-null before any *this walker runs.
+                    // containedimplications must be non-null before any list walker runs.
                     // reloadImpliedFromToList resets it first.
                     foreach (String current_constraint in containedimplications)
                     {
@@ -1799,41 +1799,41 @@ namespace PMisuseAn
                     {
                         iter = att;
 
-                        Xthis(iter);
+                        listImpliedFrom(iter);
                     }
                     if (att.symmetry.Count > 0)
                     {
                         iter = att;
 
 
-                        Ythis(iter);
+                        listSymmetry(iter);
                     }
                     if (att.implied_to.Count > 0)
                     {
                         iter = att;
 
 
-                        Zthis(iter);
+                        listImpliedTo(iter);
                     }
                     if (att.implied_from_inv.Count > 0)
                     {
                         iter = att;
 
-                        XthisInv(iter);
+                        listImpliedFromInv(iter);
                     }
                     if (att.symmetry_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        YthisInv(iter);
+                        listSymmetryInv(iter);
                     }
                     if (att.implied_to_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        ZthisInv(iter);
+                        listImpliedToInv(iter);
                     }
 
                 }
@@ -1841,12 +1841,12 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// Counterpart of Zthis for implied_to_inv. The text "neighbour → iter" has the far
+        /// Counterpart of listImpliedTo for implied_to_inv. The text "neighbour → iter" has the far
         /// attribute on the left.
         /// </summary>
-        private void ZthisInv(Attribute iter)
+        private void listImpliedToInv(Attribute iter)
         {
-            if (!walkedRelations.Add("ZthisInv|" + iter.name)) return;
+            if (!walkedRelations.Add("listImpliedToInv|" + iter.name)) return;
 
 
             foreach (Attribute att in iter.implied_to_inv)
@@ -1948,41 +1948,41 @@ namespace PMisuseAn
                     {
                         iter = att;
 
-                        Xthis(iter);
+                        listImpliedFrom(iter);
                     }
                     if (att.symmetry.Count > 0)
                     {
                         iter = att;
 
 
-                        Ythis(iter);
+                        listSymmetry(iter);
                     }
                     if (att.implied_to.Count > 0)
                     {
                         iter = att;
 
 
-                        Zthis(iter);
+                        listImpliedTo(iter);
                     }
                     if (att.implied_from_inv.Count > 0)
                     {
                         iter = att;
 
-                        XthisInv(iter);
+                        listImpliedFromInv(iter);
                     }
                     if (att.symmetry_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        YthisInv(iter);
+                        listSymmetryInv(iter);
                     }
                     if (att.implied_to_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        ZthisInv(iter);
+                        listImpliedToInv(iter);
                     }
 
                 }
@@ -1994,9 +1994,9 @@ namespace PMisuseAn
         /// Symmetry walker for the dialog. Its checkboxes route to del_symmetry_Checked, which
         /// splits on '↔'.
         /// </summary>
-        private void Ythis(Attribute iter)
+        private void listSymmetry(Attribute iter)
         {
-            if (!walkedRelations.Add("Ythis|" + iter.name)) return;
+            if (!walkedRelations.Add("listSymmetry|" + iter.name)) return;
 
             foreach (Attribute att in iter.symmetry)
             {
@@ -2096,41 +2096,41 @@ namespace PMisuseAn
                     {
                         iter = att;
 
-                        Xthis(iter);
+                        listImpliedFrom(iter);
                     }
                     if (att.symmetry.Count > 0)
                     {
                         iter = att;
 
 
-                        Ythis(iter);
+                        listSymmetry(iter);
                     }
                     if (att.implied_to.Count > 0)
                     {
                         iter = att;
 
 
-                        Zthis(iter);
+                        listImpliedTo(iter);
                     }
                     if (att.implied_from_inv.Count > 0)
                     {
                         iter = att;
 
-                        XthisInv(iter);
+                        listImpliedFromInv(iter);
                     }
                     if (att.symmetry_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        YthisInv(iter);
+                        listSymmetryInv(iter);
                     }
                     if (att.implied_to_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        ZthisInv(iter);
+                        listImpliedToInv(iter);
                     }
 
                 }
@@ -2138,11 +2138,11 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// Counterpart of Ythis for symmetry_inv. It prints "neighbour ↔ iter".
+        /// Counterpart of listSymmetry for symmetry_inv. It prints "neighbour ↔ iter".
         /// </summary>
-        private void YthisInv(Attribute iter)
+        private void listSymmetryInv(Attribute iter)
         {
-            if (!walkedRelations.Add("YthisInv|" + iter.name)) return;
+            if (!walkedRelations.Add("listSymmetryInv|" + iter.name)) return;
 
             foreach (Attribute att in iter.symmetry_inv)
             {
@@ -2242,41 +2242,41 @@ namespace PMisuseAn
                     {
                         iter = att;
 
-                        Xthis(iter);
+                        listImpliedFrom(iter);
                     }
                     if (att.symmetry.Count > 0)
                     {
                         iter = att;
 
 
-                        Ythis(iter);
+                        listSymmetry(iter);
                     }
                     if (att.implied_to.Count > 0)
                     {
                         iter = att;
 
 
-                        Zthis(iter);
+                        listImpliedTo(iter);
                     }
                     if (att.implied_from_inv.Count > 0)
                     {
                         iter = att;
 
-                        XthisInv(iter);
+                        listImpliedFromInv(iter);
                     }
                     if (att.symmetry_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        YthisInv(iter);
+                        listSymmetryInv(iter);
                     }
                     if (att.implied_to_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        ZthisInv(iter);
+                        listImpliedToInv(iter);
                     }
 
                 }
@@ -2287,9 +2287,9 @@ namespace PMisuseAn
         /// implied_from walker. It prints "neighbour → iter", so del_impliedFrom_Checked takes the
         /// left side as the name to remove.
         /// </summary>
-        private void Xthis(Attribute iter)
+        private void listImpliedFrom(Attribute iter)
         {
-            if (!walkedRelations.Add("Xthis|" + iter.name)) return;
+            if (!walkedRelations.Add("listImpliedFrom|" + iter.name)) return;
 
             foreach (Attribute att in iter.implied_from)
             {
@@ -2389,41 +2389,41 @@ namespace PMisuseAn
                     {
                         iter = att;
 
-                        Xthis(iter);
+                        listImpliedFrom(iter);
                     }
                     if (att.symmetry.Count > 0)
                     {
                         iter = att;
 
 
-                        Ythis(iter);
+                        listSymmetry(iter);
                     }
                     if (att.implied_to.Count > 0)
                     {
                         iter = att;
 
 
-                        Zthis(iter);
+                        listImpliedTo(iter);
                     }
                     if (att.implied_from_inv.Count > 0)
                     {
                         iter = att;
 
-                        XthisInv(iter);
+                        listImpliedFromInv(iter);
                     }
                     if (att.symmetry_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        YthisInv(iter);
+                        listSymmetryInv(iter);
                     }
                     if (att.implied_to_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        ZthisInv(iter);
+                        listImpliedToInv(iter);
                     }
 
                 }
@@ -2431,12 +2431,12 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// Counterpart of Xthis for implied_from_inv. It prints "iter → neighbour", with the
-        /// routing unchanged.
+        /// Counterpart of listImpliedFrom for implied_from_inv. It prints "iter → neighbour",
+        /// with the routing unchanged.
         /// </summary>
-        private void XthisInv(Attribute iter)
+        private void listImpliedFromInv(Attribute iter)
         {
-            if (!walkedRelations.Add("XthisInv|" + iter.name)) return;
+            if (!walkedRelations.Add("listImpliedFromInv|" + iter.name)) return;
 
             foreach (Attribute att in iter.implied_from_inv)
             {
@@ -2536,41 +2536,41 @@ namespace PMisuseAn
                     {
                         iter = att;
 
-                        Xthis(iter);
+                        listImpliedFrom(iter);
                     }
                     if (att.symmetry.Count > 0)
                     {
                         iter = att;
 
 
-                        Ythis(iter);
+                        listSymmetry(iter);
                     }
                     if (att.implied_to.Count > 0)
                     {
                         iter = att;
 
 
-                        Zthis(iter);
+                        listImpliedTo(iter);
                     }
                     if (att.implied_from_inv.Count > 0)
                     {
                         iter = att;
 
-                        XthisInv(iter);
+                        listImpliedFromInv(iter);
                     }
                     if (att.symmetry_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        YthisInv(iter);
+                        listSymmetryInv(iter);
                     }
                     if (att.implied_to_inv.Count > 0)
                     {
                         iter = att;
 
 
-                        ZthisInv(iter);
+                        listImpliedToInv(iter);
                     }
 
                 }
@@ -2714,7 +2714,8 @@ namespace PMisuseAn
         }
 
         /// <summary>
-        /// The left side of '→' is taken as the name, matching how Xthis writes "neighbour → iter".
+        /// The left side of '→' is taken as the name, matching how listImpliedFrom writes
+        /// "neighbour → iter".
         /// </summary>
         public void del_impliedFrom_Checked(object sender, RoutedEventArgs e)
         {
@@ -3151,44 +3152,44 @@ namespace PMisuseAn
 
             if (iter != null && iter.symmetry.Count > 0)
             {
-                Xthis(iter);
-                Ythis(iter);
-                Zthis(iter);
+                listImpliedFrom(iter);
+                listSymmetry(iter);
+                listImpliedTo(iter);
             }
 
             if (iter != null && iter.symmetry_inv.Count > 0)
             {
-                XthisInv(iter);
-                YthisInv(iter);
-                ZthisInv(iter);
+                listImpliedFromInv(iter);
+                listSymmetryInv(iter);
+                listImpliedToInv(iter);
             }
 
             if (iter != null && iter.implied_to.Count > 0)
             {
-                Xthis(iter);
-                Ythis(iter);
-                Zthis(iter);
+                listImpliedFrom(iter);
+                listSymmetry(iter);
+                listImpliedTo(iter);
             }
 
             if (iter != null && iter.implied_to_inv.Count > 0)
             {
-                XthisInv(iter);
-                YthisInv(iter);
-                ZthisInv(iter);
+                listImpliedFromInv(iter);
+                listSymmetryInv(iter);
+                listImpliedToInv(iter);
             }
 
             if (iter != null && iter.implied_from.Count > 0)
             {
-                Xthis(iter);
-                Ythis(iter);
-                Zthis(iter);
+                listImpliedFrom(iter);
+                listSymmetry(iter);
+                listImpliedTo(iter);
             }
 
             if (iter != null && iter.implied_from_inv.Count > 0)
             {
-                XthisInv(iter);
-                YthisInv(iter);
-                ZthisInv(iter);
+                listImpliedFromInv(iter);
+                listSymmetryInv(iter);
+                listImpliedToInv(iter);
             }
 
             // An attribute with no relations at all reaches no walker, so its own aggregation
