@@ -588,19 +588,7 @@ namespace PMisuseAn.behaviour.model
                                 // Reaching here again for a later matching entry finds the same
                                 // segment already stored. A copy gives a new reference, so Add
                                 // does not throw on a duplicate key.
-                                if (tokenisedIndexCrntValue.Contains(transitionSequence))
-                                {
-                                    ListDictionary ls = new ListDictionary();
-                                    foreach (DictionaryEntry dictionaryEntry in transitionSequence)
-                                    {
-                                        ls.Add(dictionaryEntry.Key, dictionaryEntry.Value);
-                                    }
-                                    tokenisedIndexCrntValue.Add(ls, "NOJOIN");
-                                }
-                                else
-                                {
-                                    tokenisedIndexCrntValue.Add(transitionSequence, "NOJOIN");
-                                }
+                                tokenisedIndexCrntValue.Add(tokenisedIndexCrntValue.Contains(transitionSequence) ? copySegment(transitionSequence) : transitionSequence, "NOJOIN");
                             }
                         }
                     }
