@@ -527,10 +527,7 @@ namespace PMisuseAn.behaviour.model
 
                 if (skipAndChain)
                 {
-                    if (andor.Equals("V"))
-                    {
-                        skipAndChain = false;
-                    }
+                    skipAndChain = andor.Equals("∧");
                     continue;
                 }
 
