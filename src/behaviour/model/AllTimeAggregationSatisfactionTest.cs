@@ -125,9 +125,8 @@ namespace PMisuseAn.behaviour.model
                     }
                     //add to a more detailed dependency
                     policyAttributeResultsDep.Add(attributeResultsDep, policyAttributeSequenceJoin);
-                    // Walks every sequence recorded so far, not only the one just added. Each pass
-                    // can therefore overwrite jointresult or short-circuit using earlier
-                    // sequences.
+                    // Walks every sequence recorded so far, not only the one just added, each with
+                    // the join stored with it.
                     foreach (KeyValuePair<Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, Boolean>>, String>, String> policyAttributeResultPair in policyAttributeResultsDep)
                     {
                         Dictionary<Dictionary<Attribute, Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, Boolean>>, String> attributePolicyResult = policyAttributeResultPair.Key;
@@ -226,28 +225,32 @@ namespace PMisuseAn.behaviour.model
                         }
                         //stack result
                         //if dependency result is true stack a trigger
-                        if (prevAttributeResult && policyAttributeSequenceJoin.Equals("or"))
+                        if (prevAttributeResult && policyAttributeResultPair.Value.Equals("or"))
                         {
                             jointresult = true;
                             shortCircuit = true;
                             break;
                         }
                         //if we have a false value for the overall result, we've exhausted our testing with the and/ or previously
-                        else if (!prevAttributeResult && policyAttributeSequenceJoin.Equals("or"))
+                        else if (!prevAttributeResult && policyAttributeResultPair.Value.Equals("or"))
                         {
                             jointresult = false;
                         }
-                        else if (prevAttributeResult && policyAttributeSequenceJoin.Equals("and"))
+                        else if (prevAttributeResult && policyAttributeResultPair.Value.Equals("and"))
                         {
                             jointresult = true;
                         }
-                        else if (!prevAttributeResult && policyAttributeSequenceJoin.Equals("and"))
+                        else if (!prevAttributeResult && policyAttributeResultPair.Value.Equals("and"))
                         {
                             //we return false
                             shortCircuit = true;
                             jointresult = false;
                             break;
                         }
+                    }
+                    if (shortCircuit)
+                    {
+                        break;
                     }
                 }
                 // Recorded before the short-circuit check, so a statement stopped early still
@@ -268,7 +271,7 @@ namespace PMisuseAn.behaviour.model
         /// structure. Attribute tokens seen before "entails" are collected by index. After
         /// "entails", each "union", "intersection" or closing bracket records the most recent
         /// attribute name with that join. Each "and" or "or" closes the current sequence into the
-        /// bundle.
+        /// bundle, and the end of the tokens closes the last one.
         /// </summary>
         private ListDictionary extractAttributeAndJoinsFromStatement(ListDictionary tokenisedAggregationThenContent, Context contextInstance)
         {
@@ -389,6 +392,12 @@ namespace PMisuseAn.behaviour.model
                 }
 
 
+            }
+            // The last sequence is closed by no "and" or "or". It is stored as an "and" sequence,
+            // so it decides the statement when the sequences before it have not.
+            if (attStoreLD.Count > 0)
+            {
+                bundleLD.Add(attStoreLD, "and");
             }
             // The one-entry shape ties the indexed attribute list to its bundle of joined
             // sequences.

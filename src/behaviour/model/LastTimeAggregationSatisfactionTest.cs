@@ -197,31 +197,32 @@ namespace PMisuseAn.behaviour.model
                                 }
                             }
                         }
-                        // The join result combines with the statement's boolean. A true join under
-                        // "or" or a false join under "and" settles the whole statement and stops
-                        // every outer loop through breakLoop. Any other joiner string leaves
-                        // aggregation_temporalSatisfied unchanged.
-                        if (logicallyConjoinValue && operatorType.Equals("or"))
+                        // The join result combines with the statement's boolean under the join's own
+                        // stored joiner. A true join under "or" or a false join under "and" settles
+                        // the whole statement and stops every outer loop through breakLoop. Any
+                        // other joiner string leaves aggregation_temporalSatisfied unchanged.
+                        if (logicallyConjoinValue && nextComparator.Equals("or"))
                         {
                             aggregation_temporalSatisfied = true;
                             breakLoop = true;
                             break;
                         }
-                        else if (!logicallyConjoinValue && operatorType.Equals("or"))
+                        else if (!logicallyConjoinValue && nextComparator.Equals("or"))
                         {
                             aggregation_temporalSatisfied = false;
                         }
-                        else if (logicallyConjoinValue && operatorType.Equals("and"))
+                        else if (logicallyConjoinValue && nextComparator.Equals("and"))
                         {
                             aggregation_temporalSatisfied = true;
                         }
-                        else if (!logicallyConjoinValue && operatorType.Equals("and"))
+                        else if (!logicallyConjoinValue && nextComparator.Equals("and"))
                         {
                             breakLoop = true;
                             aggregation_temporalSatisfied = false;
                             break;
                         }
                     }
+                    if (breakLoop) break;
                 }
                 // This is recorded even when the loops are left early, so the partly built
                 // evaluation list is kept together with the statement text.
@@ -322,8 +323,8 @@ namespace PMisuseAn.behaviour.model
                         boolean1 = value;
                         if (entailsFound)
                         {
-                            // A join reaches the result only when an "and" or "or" follows it.
-                            // Joins still open at the end of the tokens are never returned.
+                            // A join reaches the result when an "and" or "or" follows it, or
+                            // as an "and" join at the end of the tokens.
                             dictionary.Add(join, key);
                             join = new ListDictionary();
                         }
@@ -352,6 +353,10 @@ namespace PMisuseAn.behaviour.model
 
                 }
 
+            }
+            if (join.Count > 0)
+            {
+                dictionary.Add(join, "and");
             }
             // The ListDictionary initializer yields one entry keyed by the attributes list.
             return new ListDictionary { { attributes, dictionary } };
@@ -979,12 +984,13 @@ namespace PMisuseAn.behaviour.model
                             aggregationRepository.Add(agents, logicallyConjoinValue);
                         }
                         // aggregationOperator is set only by a temporalconstraint token while
-                        // content is evaluated. This break leaves only the loop over the current
-                        // entry's agent pairs. Later history entries and interactions are still
-                        // visited.
+                        // content is evaluated. This break and the two below leave every loop, so
+                        // LAST-TIME evaluates the latest matching record only.
                         if (aggregationOperator.Equals("LAST-TIME")) break; // this makes sure computation is not repeated for agents in the history the operator type is LAST-TIME etc.
                     }
+                    if (aggregationOperator.Equals("LAST-TIME")) break;
                 }
+                if (aggregationOperator.Equals("LAST-TIME")) break;
             }
             return aggregationRepository;
         }

@@ -495,6 +495,7 @@ namespace PMisuseAn.behaviour.model
                                 
                                 newThreats.Add(threat_);
                                 misuseFound = true;
+                                safeDelete.Add(threatFailureElement);
                             }
                             else
                             {

@@ -242,24 +242,27 @@ namespace PMisuseAn.behaviour.model
                                 }
                             }
                         }
-                        //Break exit if False and AND
-                        if(unionG && scopeJunction.Equals("or")){
+                        //Break exit if False and AND, each scope by its own stored junction
+                        if(unionG && numberJoin.Equals("or")){
                             isSatisfied=true;
                             exitCondsEarly=true;
                             break;
                         }
-                        else if(!unionG && scopeJunction.Equals("or")){
+                        else if(!unionG && numberJoin.Equals("or")){
                             isSatisfied=false;
                         }
-                        else if(unionG && scopeJunction.Equals("and")){
+                        else if(unionG && numberJoin.Equals("and")){
                             isSatisfied=true;
                         }
-                        else if(!unionG && scopeJunction.Equals("and"))
+                        else if(!unionG && numberJoin.Equals("and"))
                         {
                             exitCondsEarly=true;
                             isSatisfied=false;
                             break;
                         }
+                    }
+                    if(exitCondsEarly){
+                        break;
                     }
                 }
                 // At destination, check if union or intersection - if intersection break early
@@ -368,9 +371,9 @@ namespace PMisuseAn.behaviour.model
                         junction = tokeniseddetail;
                         if (startOfAttributeDirective)
                         {
-                            // The "and" closes the current scope and starts a new one. Any
-                            // trailing scope with no following junction is never added to
-                            // scopesInOrder.
+                            // The "and" closes the current scope and starts a new one. The
+                            // trailing scope with no following junction is added as an "and"
+                            // scope after the tokens.
                             scopesInOrder.Add(allInScopeAttributeIdentifiers, category);
                             allInScopeAttributeIdentifiers = new ListDictionary();
                         }
@@ -396,6 +399,10 @@ namespace PMisuseAn.behaviour.model
                         continue;
                     }
                 }
+            }
+            if (allInScopeAttributeIdentifiers.Count > 0)
+            {
+                scopesInOrder.Add(allInScopeAttributeIdentifiers, "and");
             }
             // Returns a single-entry ListDictionary. The caller relies on this shape: key =
             // pre-entails identifiers, value = ordered scopes.

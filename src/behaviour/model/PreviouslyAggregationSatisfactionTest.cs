@@ -217,23 +217,24 @@ namespace PMisuseAn.behaviour.model
                             }
                         }
                         // "or" short-circuits on the first true group and "and" on the first false
-                        // group; break_ then also ends the outer permutation loop.
-                        if (membershipOutcome && statementPermJoin.Equals("or"))
+                        // group, each group by its own stored joiner; break_ then also ends the
+                        // group and permutation loops.
+                        if (membershipOutcome && perm.Equals("or"))
                         {
                             val = true;
                             break_ = true;
                             break;
                         }
 
-                        else if (!membershipOutcome && statementPermJoin.Equals("or"))
+                        else if (!membershipOutcome && perm.Equals("or"))
                         {
                             val = false;
                         }
-                        else if (membershipOutcome && statementPermJoin.Equals("and"))
+                        else if (membershipOutcome && perm.Equals("and"))
                         {
                             val = true;
                         }
-                        else if (!membershipOutcome && statementPermJoin.Equals("and"))
+                        else if (!membershipOutcome && perm.Equals("and"))
                         {
                             val = false;
                             break_ = true;
@@ -241,6 +242,7 @@ namespace PMisuseAn.behaviour.model
                         }
                        
                     }
+                    if (break_){break;}
                 }
                 // Recorded even when the loop stopped early, so partially evaluated permutations
                 // still appear in the result.
@@ -254,9 +256,9 @@ namespace PMisuseAn.behaviour.model
 
         /// <summary>
         /// Splits the tokenised "then" content into attributes before the entailment (joined by
-        /// union) and, after it, attribute/operator pairs grouped by each "and"/"or". Tokens after
-        /// the last "and"/"or" are dropped, because the running group is only stored when one of
-        /// those words appears.
+        /// union) and, after it, attribute/operator pairs grouped by each "and"/"or". The group
+        /// after the last "and"/"or" is stored as an "and" group, so it decides the statement when
+        /// the groups before it have not.
         /// </summary>
         private ListDictionary extractAttributeAndJoinsFromStatement(ListDictionary tokenisedAggregationThenContent, Context contextInstance)
         {
@@ -386,6 +388,10 @@ namespace PMisuseAn.behaviour.model
 
 
                 }
+            }
+            if (intersectionPermutations.Count > 0)
+            {
+                operationalAnds.Add(intersectionPermutations, "and");
             }
             // Single-entry wrapper that satisfiedAnalysis unpacks as a key/value pair.
             ListDictionary eventArray = new ListDictionary() { { operandsAndUnionOperationalAttributes, operationalAnds } };

@@ -18,6 +18,7 @@ namespace PMisuseAn.behaviour.model
         /// Returns whether the tokenised condition held in the recorded history for the given
         /// sender, receiver and subject. Each matching history entry adds one NOJOIN-terminated
         /// question to test, and the questions are then combined through their ∧ and V operators.
+        /// A LAST-TIME condition stops at the most recent matching entry.
         /// </summary>
         public static bool satisfiedAnalysis(Agent sendAgent, Agent receiveAgent, Agent subjectAgent, ListDictionary tokenisedContent, Context contextInstance)
         {
@@ -677,14 +678,17 @@ namespace PMisuseAn.behaviour.model
 
 
 
-                        // This break leaves only the loop over dataContent; the loops over history
-                        // pairs and stack entries keep going. timeIndication is never cleared, so
-                        // once LAST-TIME has been seen, every later dataContent loop stops after
-                        // its first pair.
+                        // timeIndication is set only while a matching entry is evaluated, so once
+                        // LAST-TIME has been seen this break and the two below leave every loop:
+                        // only the most recent matching entry decides.
                         if (timeIndication.Equals("LAST-TIME"))
                             break;
                     }
+                    if (timeIndication.Equals("LAST-TIME"))
+                        break;
                 }
+                if (timeIndication.Equals("LAST-TIME"))
+                    break;
             }
             bool testResult = false;
             // Groups are read in insertion order. Each group's operator is the one that followed
