@@ -118,7 +118,7 @@ namespace PMisuseAn.io
             int recirsiveLimit = 0;
 
             // Makes up to 100 attempts. Any exception, such as the file being locked or missing,
-            // just leads to another try. If no attempt succeeds, db stays null.
+            // just leads to another try. If no attempt succeeds, the method throws.
             while (!found && recirsiveLimit < 100)
             {
                 Stream stream = null;
@@ -149,7 +149,7 @@ namespace PMisuseAn.io
                 }
             }
 
-            if (recirsiveLimit > 100)
+            if (!found)
                 throw new Exception("Unable to deserialise file!");
 
             return db;

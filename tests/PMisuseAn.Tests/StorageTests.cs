@@ -134,4 +134,10 @@ public class ProjectContentTests : Store
 
         Assert.Equal(new[] { "dob ⊨ postcode", "name ⊨ dob" }, name.aggregation_statements.OrderBy(a => a));
     }
+
+    [Fact]
+    public void APolicyFunctionThatCannotBeReadThrowsInsteadOfComingBackEmpty()
+    {
+        Assert.Throws<System.Exception>(() => MisUseAnObjectsDB.findPolicyFunction("missing", Cluster));
+    }
 }
