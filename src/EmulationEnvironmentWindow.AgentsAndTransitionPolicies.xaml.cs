@@ -44,6 +44,9 @@ namespace PMisuseAn
 
             }
             sourceAgentName = source_agent_name;
+            // The transitions cached for existingStateTransition belong to the previous agent's
+            // machine.
+            allExistingStateTransitions = null;
 
             genStateMachineGraph(source_agent_name);
 
@@ -1014,7 +1017,7 @@ namespace PMisuseAn
             bool found = false;
 
             // The cache is loaded only when empty; after that it is refreshed only by the
-            // parameterless loadTransitions.
+            // parameterless loadTransitions, and cleared when another agent is chosen.
             if (allExistingStateTransitions == null)
             {
                 allExistingStateTransitions = MisUseAnObjectsDB.loadAllStateTransitions(source_agent.assignedMachine.machineName,
