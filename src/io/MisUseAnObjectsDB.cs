@@ -1216,13 +1216,14 @@ namespace PMisuseAn.io
         /// <param name="attributeName: the attribute name to delete."></param>
         public static void deleteAggregationStatementWithAttribute(string attributeName, string clusterName)
         {
-            // Deletion is by substring. Any statement whose text contains the name goes, so
-            // deleting "age" also removes statements mentioning "page".
+            // Deletion is by whole word, as the statement analysers split statements at spaces.
+            // Any statement that names the attribute goes, and one mentioning only "page" stays
+            // when "age" is deleted.
             List<string> aggStatementsList = AttributeAggregationStatementSerialisationEngine.getAggregationStatementsList(clusterName);
             foreach (String as_s in aggStatementsList)
             {
                 AttributeAggregationStatementDB attAggDB = AttributeAggregationStatementSerialisationEngine.deSerialiseAttAggStatementDB(clusterName, as_s);
-                if (attAggDB.aggregationStatement.Contains(attributeName))
+                if (attAggDB.aggregationStatement.Split().Contains(attributeName))
                 {
                     AttributeAggregationStatementSerialisationEngine.deleteAttributeAggregationDB(as_s, clusterName);
                 }
@@ -1240,9 +1241,9 @@ namespace PMisuseAn.io
             foreach (String p_s in policyStatementsList)
             {
                 PolicyStatementDB policyStatementDB = PolicyStatementSerialisationEngine.deSerialisePolicyStatementDB(clusterName, p_s);
-                // The same substring rule applies here. Every policy containing the name is
+                // The same whole-word rule applies here. Every policy naming the attribute is
                 // removed, not only the first.
-                if (policyStatementDB.policyStatement.Contains(attributeName))
+                if (policyStatementDB.policyStatement.Split().Contains(attributeName))
                 {
                     PolicyStatementSerialisationEngine.deletePolicyStatementDB(p_s, clusterName);
                 }
@@ -1301,7 +1302,7 @@ namespace PMisuseAn.io
         {
             // References are removed first, from actors, then aggregation statements, then
             // policies, and the attribute record last. All three cascades match by name, and the
-            // last two match by substring.
+            // last two match whole words of the statement.
             deleteActorAttribute(attribute.name, clusterName);
             deleteAggregationStatementWithAttribute(attribute.name, clusterName);
             deletePolicyStatementWithAttribute(attribute.name, clusterName);

@@ -136,6 +136,24 @@ public class ProjectContentTests : Store
     }
 
     [Fact]
+    public void DeletingAnAttributeDeletesOnlyTheStatementsThatNameIt()
+    {
+        foreach (string n in new[] { "age", "page" })
+        {
+            AttributeSerialisationEngine.serialise(n, Cluster, Wrap<AttributeDB>("attribute", new Attribute { name = n }));
+            PolicyStatementSerialisationEngine.serialise(Wrap<PolicyStatementDB>("policyStatement", "IF " + n + " THEN doctor",
+                "policyID", n, "transmissionPrinciple", "0"), Cluster);
+            AttributeAggregationStatementSerialisationEngine.serialise(Wrap<AttributeAggregationStatementDB>("aggregationStatement", n + " ⊨ ( dob )"), Cluster);
+        }
+
+        MisUseAnObjectsDB.deleteAttribute(MisUseAnObjectsDB.findAttribute("age", Cluster), Cluster);
+
+        Assert.Equal("IF page THEN doctor", Assert.Single(MisUseAnObjectsDB.loadAllPolicyStatementsFull(Cluster)).statement);
+        Assert.Equal("page ⊨ ( dob )", Assert.Single(MisUseAnObjectsDB.loadAllAggregationStatements(Cluster)));
+        Assert.Equal(new[] { "page" }, MisUseAnObjectsDB.loadAllAttributeNames(Cluster));
+    }
+
+    [Fact]
     public void APolicyFunctionThatCannotBeReadThrowsInsteadOfComingBackEmpty()
     {
         Assert.Throws<System.Exception>(() => MisUseAnObjectsDB.findPolicyFunction("missing", Cluster));
