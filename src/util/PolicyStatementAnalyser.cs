@@ -241,7 +241,7 @@ namespace PMisuseAn.util
             }
             else if (word.Equals("⊂"))
             {
-                type = "entails";
+                type = "subset";
                 return type;
             }
             else if (word.Equals("∪"))

@@ -419,8 +419,7 @@ namespace PMisuseAn.behaviour.model
         /// </summary>
         private static Dictionary<Dictionary<Dictionary<Agent, Agent>, ListDictionary>, Boolean> checkAttributePolicySatisfaction(Agent sendAgent, Agent receiveAgent, Agent subjectAgent, ListDictionary tokenisedAggregationThenContent, ListDictionary tokenisedContent, Attribute attribute, Context contextInstance)
         {
-            // Declared outside the history loop, so segments from every matching mapping
-            // accumulate here and are all re-evaluated for each later mapping.
+            // Emptied for each matching mapping, so a mapping is judged by its own segments only.
             ListDictionary tokenisedContentWithCaptureResults = new ListDictionary();
             ListDictionary historyIndexWithoutResults = new ListDictionary();
             String contextTemporalConstraintRef = "";
@@ -526,6 +525,7 @@ namespace PMisuseAn.behaviour.model
 
                             if (attributeContainedInState)
                             {
+                                tokenisedContentWithCaptureResults = new ListDictionary();
                                 Boolean functionalAttributeMatch = false;
                                 Boolean groupFunctionMatch = false;
                                 String lastAttributeKeyName = "";

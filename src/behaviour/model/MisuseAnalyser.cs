@@ -166,8 +166,10 @@ namespace PMisuseAn.behaviour.model
                             }
                             
                             //if the policy is being violated in an 'all-time' or a 'henceforth' construction, then add the Policy violation check
-                            //to the cache if either the thenResult or unlessResult yields a positive result
-                            if ((thenTemporalType.Equals("ALL-TIME") || thenTemporalType.Equals("HENCEFORTH")) && (thenResult || unlessResult))
+                            //to the cache if either the thenResult or unlessResult yields a positive result, and the same check is not cached yet
+                            if ((thenTemporalType.Equals("ALL-TIME") || thenTemporalType.Equals("HENCEFORTH")) && (thenResult || unlessResult)
+                                && !allTimeCacheThreatCheckList.Exists(c => c.violatedPolicy.statement.Equals(policy.statement) && c.sendAgent.agentName.Equals(sendAgent.agentName) && c.recieveAgent.agentName.Equals(receiveAgent.agentName) && c.subjectAgent.agentName.Equals(subjectAgent.agentName)
+                                    && (message_s != null ? c.message_s != null && c.message_s.name.Equals(message_s.name) : c.message_t != null && message_t != null && c.message_t.transitionName.Equals(message_t.transitionName))))
                             {
                                 Threat threat = new Threat();
                                 threat.subjectAgent = subjectAgent;
@@ -392,8 +394,9 @@ namespace PMisuseAn.behaviour.model
                 }
 
                 //if the cached message matches a pending violation in the cache, then re-attempt the context test again
-                //(considers only upgoing, downgoing and horizontal information flows)
-                if (entityMatch && (messageMatch || transitionMatch))
+                //(considers only upgoing, downgoing and horizontal information flows); an entry cached by this
+                //transmission waits for a later one
+                if (entityMatch && (messageMatch || transitionMatch) && threatFailureElement.violatingParameterisedContextInstances != parameterisedContextInstances_k)
                 {
                     //generate a tokenised model of the policy statement
                     statAnalyser.ifThenUnlessContentTokenisation(threatFailureElement.violatedPolicy.statement);

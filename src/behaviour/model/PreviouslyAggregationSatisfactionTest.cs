@@ -431,6 +431,9 @@ namespace PMisuseAn.behaviour.model
                 ListDictionary interactionHistoryList = interactionHistoryItem.interactionHistoryItem;
                 foreach (DictionaryEntry histEntry in interactionHistoryList)
                 {
+                    // Each entry is judged by its own clauses, not by an earlier entry's result.
+                    val = false;
+                    permutationClauses = new ListDictionary();
                     List<Object> histEntryList = (List<Object>)histEntry.Key;
                     Dictionary<Dictionary<Agent, Agent>, ListDictionary> historyList = (Dictionary<Dictionary<Agent, Agent>, ListDictionary>)histEntry.Value;
                     State state = null;
@@ -1013,8 +1016,6 @@ namespace PMisuseAn.behaviour.model
                     // Stops scanning this interaction's entries after the first satisfied one;
                     // later interactions are still checked.
                     if (val) { break; }
-                    // permutation itself is not reset here, so tokens from one entry carry into
-                    // the next.
                     permutationClauses = new ListDictionary();
                 }
             }
