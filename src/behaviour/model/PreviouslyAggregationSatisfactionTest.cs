@@ -431,7 +431,8 @@ namespace PMisuseAn.behaviour.model
                 ListDictionary interactionHistoryList = interactionHistoryItem.interactionHistoryItem;
                 foreach (DictionaryEntry histEntry in interactionHistoryList)
                 {
-                    // Each entry is judged by its own clauses, not by an earlier entry's result.
+                    // Each entry is judged by its own clauses, not by an earlier entry's result,
+                    // also after the break below has left an interaction.
                     val = false;
                     permutationClauses = new ListDictionary();
                     List<Object> histEntryList = (List<Object>)histEntry.Key;
@@ -1016,7 +1017,6 @@ namespace PMisuseAn.behaviour.model
                     // Stops scanning this interaction's entries after the first satisfied one;
                     // later interactions are still checked.
                     if (val) { break; }
-                    permutationClauses = new ListDictionary();
                 }
             }
 
